@@ -12,7 +12,7 @@ using System.Diagnostics;
 using EnumExtensions;
 using ProductionTest.classes;
 using CommonForms;
-using CommonForms.DebugLog;
+using static CommonForms.DebugLog;
 
 namespace ProductionTest
 {
@@ -176,7 +176,7 @@ namespace ProductionTest
         {
             foreach (TestDevices dev in Enum.GetValues(typeof(TestDevices)))
             {
-                if (dev != TestDevices.PC_TEST_GUI)
+                if (dev != TestDevices.PC_TEST_GUI && dev != TestDevices.NULL)
                 {
                     cbRdDest.Items.Add(dev.ToDescription());
                     cbWrDest.Items.Add(dev.ToDescription());

@@ -45,7 +45,9 @@ namespace ProductionTest
         [EnumExtensions.EnumDescription("Temp Probe")]
         TEMP_PROBE      = 48,   /*Device is the temp probe device (RS232 Port 1)*/
         [EnumExtensions.EnumDescription("Broadcast")]
-        BROADCAST       = 0x3F  /*Device requests to broadcast messages to all devices.*/
+        BROADCAST       = 0x3F, /*Device requests to broadcast messages to all devices.*/
+        [EnumExtensions.EnumDescription("None")]
+        NULL            = 0xFF  /*No device: outside the 6-bit device address range.*/
     };
     /// <summary>
     /// This static object will provide all of the capabilities needed to format target

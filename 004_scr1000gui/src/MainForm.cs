@@ -217,11 +217,11 @@ namespace scr1000_gui
           for (int regLoc = 0; regLoc < brf.regAddr[revCtr].Count; regLoc++)
           {
             OzModbusMsg txMsg = null, rxMsg = null;
-            if (myComms.protocol.BuildMessage(myComms.deviceId, FunctionType.ReadHoldingRegs, brf.regAddr[revCtr][regLoc], 1, new List<Int16>(), out txMsg))
+            if (myComms.protocol.BuildMessage(myComms.deviceId, FunctionType.READ_HOLDING_REGS, brf.regAddr[revCtr][regLoc], 1, new List<Int16>(), ref txMsg))
             {
               try
               {
-                myComms.port.Transfer(txMsg, out rxMsg);
+                myComms.port.Transfer(txMsg, ref rxMsg);
               }
               catch (Exception)
               {
@@ -245,7 +245,7 @@ namespace scr1000_gui
 
               // Exception replies (top bit set) leave the cell unchanged. Each address is read as
               // a single register, so the loop below runs once.
-              if ((rxMsg.FunctionCode & 0x80) != 0x80)
+              if ((rxMsg.FunctionCode & FunctionType.EXCEPTION_RESPONSE) != FunctionType.EXCEPTION_RESPONSE)
               {
                 UInt32 tmp = 0;
                 string prefix = "";
@@ -490,14 +490,14 @@ namespace scr1000_gui
     /// </summary>
     private object testSend_Request(object sender, TargetEventArgs e)
     {
-      if (e.TargetId == (int)TestDevices.TESTER)
+      if (e.TargetId == (int)TestDevices.IO_TESTER)
       {
         TesterProtocolMessage m = null;
-        if (e.Type == TargetEventArgs.EventTypes.ReadRegister)
+        if (e.Type == TargetEventArgs.EventTypes.READ_REQUEST)
         {
           TesterProtocol.ReadReg((TestDevices)e.TargetId, e.Address, out m);
         }
-        else if (e.Type == TargetEventArgs.EventTypes.WriteRegister)
+        else if (e.Type == TargetEventArgs.EventTypes.WRITE_REQUEST)
         {
           TesterProtocol.WriteReg((TestDevices)e.TargetId, e.Address, (uint)e.Data, out m);
         }
@@ -520,11 +520,11 @@ namespace scr1000_gui
         }
 
         Register reg = null;
-        if (e.Type == TargetEventArgs.EventTypes.ReadRegister)
+        if (e.Type == TargetEventArgs.EventTypes.READ_REQUEST)
         {
           reg = new Register(Register.ModifierType.READ, (byte)e.TargetId, e.Address);
         }
-        else if (e.Type == TargetEventArgs.EventTypes.WriteRegister)
+        else if (e.Type == TargetEventArgs.EventTypes.WRITE_REQUEST)
         {
           reg = new Register(Register.ModifierType.WRITE, (byte)e.TargetId, e.Address, (int)e.Data);
         }
@@ -751,15 +751,15 @@ namespace scr1000_gui
 
             if (reg.AccessType == Register.ModifierType.READ)
             {
-              func = FunctionType.ReadHoldingRegs;
+              func = FunctionType.READ_HOLDING_REGS;
             }
             else if (reg.Size == Register.DataSize.SIZE_16_BITS)
             {
-              func = FunctionType.WriteSingleReg;
+              func = FunctionType.WRITE_HOLDING_REG;
             }
             else
             {
-              func = FunctionType.WriteMultRegs;
+              func = FunctionType.WRITE_MULT_HOLDING_REG;
             }
 
             // A 32-bit value is split low word first. For example, 0x00012345 becomes [0x2345,
@@ -769,11 +769,11 @@ namespace scr1000_gui
             data.Add((Int16)(reg.DataValue & 0xFFFF));
             data.Add((Int16)((reg.DataValue >> 16) & 0xFFFF));
             OzModbusMsg txMsg = null, rxMsg = null;
-            if (myComms.protocol.BuildMessage(myComms.deviceId, func, reg.Address, (UInt16)reg.Size, data, out txMsg))
+            if (myComms.protocol.BuildMessage(myComms.deviceId, func, reg.Address, (UInt16)reg.Size, data, ref txMsg))
             {
               try
               {
-                myComms.port.Transfer(txMsg, out rxMsg);
+                myComms.port.Transfer(txMsg, ref rxMsg);
               }
               catch (Exception)
               {
@@ -793,7 +793,7 @@ namespace scr1000_gui
                 // A set top bit in the function code marks a Modbus exception reply. The status is
                 // turned into an OzConfigStatus code and stored as the register value, so children
                 // see the error in place of data.
-                if ((rxMsg.FunctionCode & 0x80) == 0x80)
+                if ((rxMsg.FunctionCode & FunctionType.EXCEPTION_RESPONSE) == FunctionType.EXCEPTION_RESPONSE)
                 {
                   classes.clsGlobal.g_DebugLog.WriteLine(new DebugLog.LogMsg(DebugLogLevel.Low, "Err:  " + rxMsg.ToString() + " " + rxMsg.Status.ToDescription()));
                   reg.ErrorString = rxMsg.Status.ToDescription();
@@ -819,7 +819,7 @@ namespace scr1000_gui
                   else
                   {
                     // no data came back...
-                    if (func == FunctionType.WriteMultRegs)
+                    if (func == FunctionType.WRITE_MULT_HOLDING_REG)
                     {
                       // that's ok...
                       reg.ErrorString = null;
@@ -869,7 +869,7 @@ namespace scr1000_gui
         }
         if (myTester.tester != null)
         {
-          myTester.tester.AddResponse(new TargetEventArgs(TargetEventArgs.EventTypes.Noop, (int)reg.Target, reg.Address, (UInt16)reg.DataValue));
+          myTester.tester.AddResponse(new TargetEventArgs(TargetEventArgs.EventTypes.RESPONSE, (int)reg.Target, reg.Address, (UInt16)reg.DataValue));
         }
 
       }
@@ -1080,23 +1080,23 @@ namespace scr1000_gui
       OzConfigStatus status;
       switch (mbStatus)
       {
-        case OperationStatus.InvalidPacketId:
+        case OperationStatus.ILLEGAL_DATA_ADDRESS:
           status = OzConfigStatus.INVALID_PID;
           break;
-        case OperationStatus.DataOutOfRange:
+        case OperationStatus.ILLEGAL_DATA_VALUE:
           status = OzConfigStatus.DATA_OOR;
           break;
-        case OperationStatus.BadChecksum:
+        case OperationStatus.MEM_PARITY_ERROR:
           status = OzConfigStatus.BAD_CRC;
           break;
-        case OperationStatus.InvalidRegAddr:
-        case OperationStatus.WriteFault:
-        case OperationStatus.ReadFault:
-        case OperationStatus.BadReadResponse:
-        case OperationStatus.BadWriteResponse:
+        case OperationStatus.ILLEGAL_FUNCTION:
+        case OperationStatus.SLAVE_DEVICE_FAIL:
+        case OperationStatus.SLAVE_DEVICE_BUSY:
+        case OperationStatus.GATEWAY_PATH_UNAVAILABLE:
+        case OperationStatus.GATEWAY_TARGET_NO_RESPONSE:
           status = OzConfigStatus.MEM_FAULT;
           break;
-        case OperationStatus.Success:
+        case OperationStatus.NO_ERROR:
         default:
           status = OzConfigStatus.SUCCESS;
           break;
@@ -1150,7 +1150,7 @@ namespace scr1000_gui
     {
       string[] levels = { "Customer", "Manufacturing", "Engineering" };
       string result = "";
-      DialogResult dr = CommonForms.InputBox.Show("Change User Level", "Choose level: ", levels, out result);
+      DialogResult dr = CommonForms.InputBox.Show("Change User Level", "Choose level: ", levels, ref result);
       int userRequestLevel;
       // If the choice matches no name, the index ends at levels.Length and falls into the default
       // case below, which returns.
@@ -1172,12 +1172,12 @@ namespace scr1000_gui
           case 0: // not restricted
             break;
           case 1: // ask of password
-            dr = InputBox.Show("Password", "Enter password: ", "password", out result);
+            dr = InputBox.Show("Password", "Enter password: ", "password", ref result);
             if (dr != DialogResult.OK || result != MANUF_PW)
               return;
             break;
           case 2:
-            dr = InputBox.Show("Password", "Enter password: ", "password", out result);
+            dr = InputBox.Show("Password", "Enter password: ", "password", ref result);
             if (dr != DialogResult.OK || result != ENG_PW)
               return;
             break;

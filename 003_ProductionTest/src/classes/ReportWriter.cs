@@ -87,8 +87,8 @@ namespace ProductionTest.classes
             myFileName = null;
             try
             {
-                myDoc = new Document(PageSize.LETTER);
-                myFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.TIMES_ROMAN, 10);
+                myDoc = new Document(PageSize.Letter);
+                myFont = new iTextSharp.text.Font(iTextSharp.text.Font.TIMES_ROMAN, 10);
 
                 // setup the event handlers
                 PdfWriter writer = PdfWriter.GetInstance(myDoc, new FileStream(fileName, FileMode.Create));
@@ -261,7 +261,7 @@ namespace ProductionTest.classes
         {
             // big ass table
             myResults = new PdfPTable(6);
-            myResults.HorizontalAlignment = PdfPTable.ALIGN_CENTER;
+            myResults.HorizontalAlignment = Element.ALIGN_CENTER;
             myResults.WidthPercentage = 100;
             // Relative widths that sum to 100, so the step column takes 10% and the test name 30%.
             int[] widths = { 10, 30, 15, 15, 15, 15 };
@@ -421,13 +421,15 @@ namespace ProductionTest.classes
                 // The logo is converted to a PDF image on every page because the header is rebuilt
                 // for each one.
                 System.Drawing.Image picture = Resources.logo_tagline;
-                Image pdfImg = Image.GetInstance(picture, System.Drawing.Imaging.ImageFormat.Bmp);
+                MemoryStream png = new MemoryStream();
+                picture.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                Image pdfImg = Image.GetInstance(png.ToArray());
                 // Scaled to 1% of its native size to fit the header cell.
                 pdfImg.ScalePercent(1F);
 
                 // single table to hold all the columns
                 PdfPTable results = new PdfPTable(5);
-                results.HorizontalAlignment = PdfPTable.ALIGN_CENTER;
+                results.HorizontalAlignment = Element.ALIGN_CENTER;
                 results.WidthPercentage = 100;
                 // Relative widths that sum to 80, so the logo column gets a quarter of the page
                 // width.
@@ -440,7 +442,7 @@ namespace ProductionTest.classes
                 PdfPCell cell = new PdfPCell();
                 cell.Border = Rectangle.NO_BORDER;
                 cell.Padding = 2;
-                cell.BorderColor = iTextSharp.text.BaseColor.BLACK;
+                cell.BorderColor = new iTextSharp.text.BaseColor(0, 0, 0);
                 cell.HorizontalAlignment = PdfPCell.ALIGN_CENTER;
                 cell.VerticalAlignment = PdfPCell.ALIGN_MIDDLE;
 
@@ -561,7 +563,7 @@ namespace ProductionTest.classes
                     return;
 
                 PdfPTable tools = new PdfPTable(2);
-                tools.HorizontalAlignment = PdfPTable.ALIGN_CENTER;
+                tools.HorizontalAlignment = Element.ALIGN_CENTER;
                 // Uses only 20% of the page width, so long part or serial numbers wrap inside
                 // their cells.
                 tools.WidthPercentage = 20;

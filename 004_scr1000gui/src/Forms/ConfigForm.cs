@@ -492,7 +492,7 @@ namespace scr1000_gui.Forms
             ConfigFileHandler.Error err =
                 ConfigFileHandler.Write(this.dlgSave.FileName, this.myConfig);
 
-            if (err.Id != ConfigFileHandler.Error.ErrorCode.NO_ERR)
+            if (err.Id != ConfigFileHandler.ErrorTypes.NONE)
             {
                 clsGlobal.g_DebugLog.WriteLine(new CommonForms.DebugLog.LogMsg(CommonForms.DebugLogLevel.DLL_ERROR, "ConfigForm.SaveToFile Error: " + err.errString));
                 MessageBox.Show(err.errString, "Save File Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -526,9 +526,9 @@ namespace scr1000_gui.Forms
         public void LoadFromFile(string fileName)
         {
             List<OzConfigParam> newConfig = null;
-            ConfigFileHandler.Error err = ConfigFileHandler.Read(fileName, out newConfig);
+            ConfigFileHandler.Error err = ConfigFileHandler.Read(fileName, ref newConfig);
 
-            if (err.Id != ConfigFileHandler.Error.ErrorCode.NO_ERR)
+            if (err.Id != ConfigFileHandler.ErrorTypes.NONE)
             {
                 clsGlobal.g_DebugLog.WriteLine(new CommonForms.DebugLog.LogMsg(CommonForms.DebugLogLevel.DLL_ERROR, "ConfigForm.LoadFile Error: " + err.errString));
                 MessageBox.Show(err.errString, "Load File Error", MessageBoxButtons.OK, MessageBoxIcon.Error);

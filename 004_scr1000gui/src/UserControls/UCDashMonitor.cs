@@ -7,8 +7,6 @@ using System.Threading;
 using scr1000_gui.Forms;
 using scr1000_gui.classes;
 
-using ease;
-using canProvider;
 using CommonForms;
 
 namespace scr1000_gui.UserControls
@@ -278,7 +276,7 @@ namespace scr1000_gui.UserControls
         {
             string newValue=null;
 
-            DialogResult newData = InputBox.Show("Edit Monitor", "Enter Display Name", MonitorName, out newValue);
+            DialogResult newData = InputBox.Show("Edit Monitor", "Enter Display Name", MonitorName, ref newValue);
             // Only an OK with a non-null result renames. An empty result is then dropped by
             // MonitorName.
             if (newData == DialogResult.OK && newValue != null)
