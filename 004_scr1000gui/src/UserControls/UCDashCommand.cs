@@ -52,7 +52,7 @@ namespace scr1000_gui.UserControls
             this.lblTitle = new Label();
             this.lblTitle.AutoEllipsis = true;
             this.lblTitle.Location = new Point(3, 4);
-            this.lblTitle.Size = new Size(160, 13);
+            this.lblTitle.Size = new Size(160, 16);
             this.lblTitle.Text = "Command Name";
             this.Controls.Add(this.lblTitle);
 

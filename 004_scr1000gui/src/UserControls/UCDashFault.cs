@@ -38,8 +38,8 @@ namespace scr1000_gui.UserControls
 
             this.lblName = new Label();
             this.lblName.AutoEllipsis = true;
-            this.lblName.Location = new Point(36, 3);
-            this.lblName.Size = new Size(148, 13);
+            this.lblName.Location = new Point(36, 2);
+            this.lblName.Size = new Size(148, 16);
             this.lblName.Text = name;
             this.Controls.Add(this.lblName);
 
