@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using ProductionTest;
+using ProductionTest.classes;
+using Xunit;
+
+namespace scr1000_gui.Tests
+{
+    /// <summary>
+    /// The production test's files: .test scripts, .dut files and the PDF report.
+    /// </summary>
+    public class ProductionTestFilesTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "scr_pt_" + Guid.NewGuid().ToString("N"));
+
+        public ProductionTestFilesTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        string Write(string name, params string[] lines)
+        {
+            string path = Path.Combine(dir, name);
+            File.WriteAllLines(path, lines);
+            return path;
+        }
+
+        static List<OperatorTypes> Queued(TestReader reader)
+        {
+            object queue = typeof(TestReader).GetField("myTest", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(reader);
+            List<OperatorTypes> types = new List<OperatorTypes>();
+            foreach (TestOperator op in (Queue<TestOperator>)queue)
+            {
+                types.Add(op.OpType);
+            }
+            return types;
+        }
+
+        [Fact]
+        public void ScriptIsQueuedWithLoopsUnrolledAndLongWaitsSplit()
+        {
+            TestReader reader = new TestReader(Write("a.test",
+                "NAME,Output check",
+                "# comment",
+                "PRINT,Starting",
+                "WRITE,1,16,1,5",
+                "LOOP,2,2,1",
+                "READ,2,4096,1",
+                "REPORT,2,4096,1.1,Voltage,V",
+                "WAIT,12000",
+                "CHECK,1,16,1,4,6"), null);
+
+            Assert.Equal(TestReader.Errors.NONE, reader.LoadTest());
+            Assert.Equal("Output check", reader.TestName);
+            Assert.Equal(new[] {
+                OperatorTypes.PRINT, OperatorTypes.WRITE_REG,
+                OperatorTypes.READ_REG, OperatorTypes.REPORT_ITEM, OperatorTypes.READ_REG, OperatorTypes.REPORT_ITEM,
+                OperatorTypes.WAIT, OperatorTypes.WAIT, OperatorTypes.WAIT, OperatorTypes.CHECK_REG }, Queued(reader).ToArray());
+        }
+
+        [Fact]
+        public void BadScriptLineIsReportedWithItsLineNumber()
+        {
+            TestReader reader = new TestReader(Write("bad.test", "NAME,Bad", "PRINT,ok", "CHECK,1,16,1,low,6"), null);
+            string logged = null;
+            reader.LogHandler += (sender, e) => logged = ((CommonForms.DebugLog.LogMsg)sender).Message;
+
+            Assert.Equal(TestReader.Errors.FILE_READ, reader.LoadTest());
+            Assert.EndsWith("Line 3", logged);
+            Assert.Null(reader.TestName);
+        }
+
+        [Fact]
+        public void DutFileLoadsTestsRelativeToItselfAndSavesBack()
+        {
+            string script = Write("a.test", "NAME,A");
+            string dutFile = Write("board.dut",
+                "DUT,SCR1000",
+                "PROCEDURE,TP-100",
+                "EQUIP,DMM-1,123",
+                "PATH," + dir,
+                "FILE,Test A,.\\a.test");
+
+            DutReader dut = new DutReader(dutFile, null);
+            Assert.Equal("SCR1000", dut.DutName);
+            Assert.Equal("TP-100", dut.ProcedureNumber);
+            Assert.Equal(script, dut.TestScripts[0].FilePath);
+            Assert.Equal("123", dut.Equipment[0].SerialNumber);
+
+            Assert.Equal(DutReader.Errors.NONE, dut.Save());
+            DutReader again = new DutReader(dutFile, null);
+            Assert.Equal(script, again.TestScripts[0].FilePath);
+            Assert.Equal(new[] { dir }, again.Paths);
+            Assert.Equal("DMM-1", again.Equipment[0].PartNumber);
+        }
+
+        [Fact]
+        public void ReportHoldsTheEquipmentAndMarksAFailedRow()
+        {
+            ReportWriter.TestData data = new ReportWriter.TestData();
+            data.dutPartNumber = "SCR1000";
+            data.dutSerialNumber = "SN42";
+            data.testerName = "Tester";
+            data.procedureName = "TP-100";
+            data.testEquipment = new List<TestOpEquipment> { new TestOpEquipment(new[] { "EQUIP", "DMM-1", "123" }) };
+            data.paths = new List<string>();
+            string pdf = Path.Combine(dir, "report.pdf");
+
+            ReportWriter report = new ReportWriter(pdf, "Report", data);
+            TestOpReportItem item = new TestOpReportItem(new[] { "REPORT", "2", "4096", "1.1", "Voltage", "V" });
+            item.MinValue = 10;
+            item.MaxValue = 20;
+            item.ActualValue = 25;
+            report.WriteResult(item);
+            report.CloseReport();
+
+            string text = PdfText(pdf);
+            Assert.Contains("DMM-1", text);
+            Assert.Contains("Voltage", text);
+            Assert.Contains("FAILED", text);
+        }
+
+        static string PdfText(string path)
+        {
+            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(path);
+            StringBuilder text = new StringBuilder();
+            for (int page = 1; page <= reader.NumberOfPages; page++)
+            {
+                text.Append(Encoding.ASCII.GetString(reader.GetPageContent(page)));
+            }
+            return text.ToString();
+        }
+    }
+}
