@@ -152,7 +152,7 @@ namespace FlashChipLib {
                 // update bootloader image -----------------------------------
                 case target.BOOTLOADER:
                     if (fi.Length > (2 * 2048)) {
-                        MessageBox.Show("Error - Selected application image is too large (must be 4 KB or less)!" + Environment.NewLine +
+                        MessageBox.Show("Error - Selected bootloader image is too large (must be 4 KB or less)!" + Environment.NewLine +
                           "Please make sure you've selected the proper file.",
                           "Flash Programmer Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     } else {
@@ -376,21 +376,24 @@ namespace FlashChipLib {
         }
 
         private void browseButton_Click(object sender, EventArgs e) {
-            openAppFileDialog.ShowDialog();
+            if (openAppFileDialog.ShowDialog() != DialogResult.OK)
+                return;
             txtApp.Text = openAppFileDialog.FileName;
             myProgFile = txtApp.Text;
             SetProgButtonEnable();
         }
 
         private void BootBrowseButton_Click(object sender, EventArgs e) {
-            openBootFileDialog.ShowDialog();
+            if (openBootFileDialog.ShowDialog() != DialogResult.OK)
+                return;
             txtBoot.Text = openBootFileDialog.FileName;
             myProgFile = txtBoot.Text;
             SetProgButtonEnable();
         }
 
         private void FpgaBrowseButton_Click(object sender, EventArgs e) {
-            openFpgaFileDialog.ShowDialog();
+            if (openFpgaFileDialog.ShowDialog() != DialogResult.OK)
+                return;
             txtFpga.Text = openFpgaFileDialog.FileName;
             myProgFile = txtFpga.Text;
             SetProgButtonEnable();

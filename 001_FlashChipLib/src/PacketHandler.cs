@@ -90,7 +90,14 @@ namespace FlashChipLib
 
         public bool Enable()
         {
-            port.Open();
+            try
+            {
+                port.Open();
+            }
+            catch (System.Exception)
+            {
+                // A port that cannot be opened is reported as not open below.
+            }
             if (port == null || !port.IsOpen)
             {
                 myEnabled = false;

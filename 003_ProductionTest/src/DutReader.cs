@@ -293,7 +293,7 @@ namespace ProductionTest
             try
             {
                 //if its read only, then just skip...
-                if ((File.GetAttributes(myFileName) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+                if (File.Exists(myFileName) && (File.GetAttributes(myFileName) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                     return result;
 
                 //open the file
@@ -373,8 +373,7 @@ namespace ProductionTest
             }
             catch (Exception e)
             {
-                // Any save failure, including a missing file when the attributes are read, is
-                // logged and reported as FILE_SAVE.
+                // Any save failure is logged and reported as FILE_SAVE.
                 ans = "DutReader.Load:Save Exception:" + e.Message;
             }
 
@@ -410,9 +409,13 @@ namespace ProductionTest
             myProcedure = procNum;
             myTests = new List<TestOpFile>();
             myEquip = new List<TestOpEquipment>();
+            myReportDirs = new List<string>();
 
-            // Any load error makes the constructor throw with the error's description, so an
-            // object is only created from a file that loaded.
+            // A DUT given by name starts empty and is written by Save. Otherwise any load error
+            // makes the constructor throw with the error's description, so an object is only
+            // created from a file that loaded.
+            if (dutName != null)
+                return;
             Errors e = LoadDut();
             if (e != Errors.NONE)
                 throw new Exception(e.ToDescription());

@@ -877,7 +877,7 @@ namespace ProductionTest
                 TestRemove(tvTests.SelectedNode);
             }
             // Both branches only update the data, so the tree node is removed here.
-            tvTests.Nodes.Remove(tvTests.SelectedNode);
+            tvTests.SelectedNode.Remove();
         }
 
         private void cxRun_Click(object sender, EventArgs e)
@@ -1012,8 +1012,9 @@ namespace ProductionTest
 
             try
             {
+                // The reader writes straight into this form's log requestor, so it needs no
+                // handler of its own.
                 DutReader dut = new DutReader(fileName, myLog);
-                dut.LogHandler += new LogRequestor.LogEventHandler(logRequest_Event);
 
                 if (myDuts != null)
                 {
@@ -1253,7 +1254,8 @@ namespace ProductionTest
 
         /// <summary>
         /// InputBox leaves the text null when cancelled, and that returns -1. On success the new
-        /// DUT file is saved and its index is returned. The new tree node has no tests.
+        /// DUT file is saved, its path recorded in testPaths and its index returned. The new tree
+        /// node has no tests.
         /// </summary>
         private int DutCreate()
         {
@@ -1281,6 +1283,7 @@ namespace ProductionTest
 
             DutReader newDutFile = new DutReader(newDut, procName, dlgSave.FileName);
             newDutFile.Save();
+            DutSave(dlgSave.FileName);
 
             myDuts.Add(newDutFile);
             tvTests.Nodes.Add(newDut);

@@ -378,7 +378,6 @@ namespace scr1000_gui
       // 
       this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-      this.AutoSize = true;
       this.BackgroundImage = global::scr1000_gui.Properties.Resources.logo_background_trans;
       this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
       this.ClientSize = new System.Drawing.Size(912, 506);

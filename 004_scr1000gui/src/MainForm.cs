@@ -132,10 +132,12 @@ namespace scr1000_gui
         classes.clsGlobal.g_DebugLog.WriteLine(new DebugLog.LogMsg(DebugLogLevel.Any,
             Process.GetProcessById(myProcId).MainWindowTitle + " Thread Count: " +
             Process.GetProcessById(myProcId).Threads.Count.ToString()));
+        // Mono lists the threads of a process as null entries, which have nothing to show.
         foreach (ProcessThread pt in Process.GetProcessById(myProcId).Threads)
         {
-          classes.clsGlobal.g_DebugLog.WriteLine(new DebugLog.LogMsg(DebugLogLevel.Any,
-              "Thread Id, State, StartAddress: " + pt.Id.ToString("X") + " , " + pt.ThreadState.ToString()));
+          if (pt != null)
+            classes.clsGlobal.g_DebugLog.WriteLine(new DebugLog.LogMsg(DebugLogLevel.Any,
+                "Thread Id, State, StartAddress: " + pt.Id.ToString("X") + " , " + pt.ThreadState.ToString()));
         }
       }
       return base.ProcessDialogKey(keyData);
@@ -182,7 +184,7 @@ namespace scr1000_gui
 
     private void mnuHelpUserManual_Click(object sender, EventArgs e)
     {
-      string exePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+      string exePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
       try
       {
@@ -342,8 +344,8 @@ namespace scr1000_gui
     {
       for (int foundCount = 0; foundCount < mnuViewRxRegs.DropDownItems.Count; foundCount++)
       {
-        // The pressed item is the button that raised this click.
-        if (mnuViewRxRegs.DropDownItems[foundCount].Pressed == true)
+        // The clicked item is the button that raised this click.
+        if (mnuViewRxRegs.DropDownItems[foundCount] == sender)
         {
           foreach (RegisterForm rf in myMonitors)
           {
@@ -360,7 +362,28 @@ namespace scr1000_gui
 
     private void mnuViewRxRegsDel_Click(object sender, EventArgs e)
     {
+      DeleteMonitor(mnuViewRxRegs);
+    }
 
+    /// <summary>
+    /// Asks which window of the menu to delete, then closes it and drops its menu item.
+    /// </summary>
+    void DeleteMonitor(ToolStripMenuItem menu)
+    {
+      List<string> names = new List<string>();
+      foreach (ToolStripItem item in menu.DropDownItems)
+      {
+        if (item is ToolStripButton)
+          names.Add(item.Text);
+      }
+      string result = "";
+      if (names.Count == 0 || InputBox.Show("Delete", "Choose window: ", names.ToArray(), ref result) != DialogResult.OK)
+        return;
+
+      RegisterForm rf = myMonitors.Find(f => f.Text == result);
+      myMonitors.Remove(rf);
+      rf.Dispose();
+      menu.DropDownItems.RemoveAt(names.IndexOf(result) + menu.DropDownItems.Count - names.Count);
     }
 
     private void mnuViewTxRegsAdd_Click(object sender, EventArgs e)
@@ -407,7 +430,7 @@ namespace scr1000_gui
     {
       for (int foundCount = 0; foundCount < mnuViewTxRegs.DropDownItems.Count; foundCount++)
       {
-        if (mnuViewTxRegs.DropDownItems[foundCount].Pressed == true)
+        if (mnuViewTxRegs.DropDownItems[foundCount] == sender)
         {
           foreach (RegisterForm rf in myMonitors)
           {
@@ -424,7 +447,7 @@ namespace scr1000_gui
 
     private void mnuViewTxRegsDel_Click(object sender, EventArgs e)
     {
-
+      DeleteMonitor(mnuViewTxRegs);
     }
 
     private void mnuViewDash_Click(object sender, EventArgs e)
@@ -602,6 +625,7 @@ namespace scr1000_gui
 
         stsComms.Text = myComms.port.PortName + " open";
         stsComms.Image = Properties.Resources.green_circle;
+        tmrStatus.Start();
         toolClose.Enabled = true;
         toolOpen.Enabled = false;
         mnuCommsCon.Enabled = false;
@@ -647,6 +671,7 @@ namespace scr1000_gui
       if (myTester.canDevice != null)
         myTester.canDevice.Close();
 
+      tmrStatus.Stop();
       stsComms.Text = "Closed";
       stsComms.Image = Properties.Resources.red_circle;
       toolClose.Enabled = false;

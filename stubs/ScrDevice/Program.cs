@@ -67,6 +67,9 @@ namespace ScrDevice
             map[4086] = 1; map[4087] = 2;       // bootloader rev 1.2
             map[4265] = 1; map[4266] = 3;       // factory config 1.3
             map[4267] = 1;                      // user application config
+            // Dashboard: fault bits (bit 0 over temperature, bit 1 phase A current), input voltage
+            // and system state.
+            map[0x4001] = 0x0001; map[0x4002] = 240; map[0x4003] = 1;
             defaults = (ushort[])map.Clone();
 
             Stream input = Console.OpenStandardInput();
@@ -200,9 +203,11 @@ namespace ScrDevice
             }
             else if (addr == CFG_RELOAD_ADDR)
             {
-                // Written values are live at once here, so reload has nothing left to load.
-                map[CFG_STATUS_ADDR] = CFG_OK;
-                Log("reload: ok");
+                // Written values are live at once here, so reload has nothing left to load; like
+                // reset it needs the password last written to 8.
+                bool ok = map[CFG_PW_ADDR] == PASSWORD;
+                map[CFG_STATUS_ADDR] = ok ? CFG_OK : CFG_BAD_PW;
+                Log("reload: " + (ok ? "ok" : "bad password"));
             }
             else if (addr == BOOT_ADDR && value == BOOT_KEY)
             {

@@ -471,15 +471,15 @@ namespace scr1000_gui.Forms
                 this.canPort.baudRate = int.Parse(this.cbCanBaud.Items[this.cbCanBaud.SelectedIndex].ToString());
                 this.canPort.portName = this.cbCanPort.Items[this.cbCanPort.SelectedIndex].ToString();
             }
-            // Disposing closes the modal dialog, so ShowDialog returns. Show still reads serPort
+            // Closing ends the modal dialog, so ShowDialog returns. Show still reads serPort
             // and canPort afterwards because they are plain fields.
-            this.Dispose();
+            this.Close();
         }
 
         private void bCancel_Click(object sender, EventArgs e)
         {
             CommsForm.myResult = DialogResult.Cancel;
-            this.Dispose();
+            this.Close();
         }
 
         /// <summary>

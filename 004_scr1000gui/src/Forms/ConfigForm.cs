@@ -483,11 +483,8 @@ namespace scr1000_gui.Forms
             this.dlgSave.DefaultExt = "ozCfg";
             this.dlgSave.Filter = "OZCFG (Lorrario Corp Config) (*.ozCfg)|*.ozCfg";
             this.dlgSave.FilterIndex = 0;
-            this.dlgSave.ShowDialog();
-
-            // Cancelling the dialog does not clear FileName, so the save still runs on the preset
-            // name.
-            if (this.dlgSave.FileName.Length == 0) { return; }
+            // Cancelling the dialog does not clear FileName, so its result decides.
+            if (this.dlgSave.ShowDialog() != DialogResult.OK || this.dlgSave.FileName.Length == 0) { return; }
 
             ConfigFileHandler.Error err =
                 ConfigFileHandler.Write(this.dlgSave.FileName, this.myConfig);
@@ -827,9 +824,9 @@ namespace scr1000_gui.Forms
                 while (dgvConfig.DeletedRows.Count > 0)
                 {
                     DataGridViewRow deletedRow = dgvConfig.DeletedRows.Dequeue();
-                    // The cast expects column 0 to hold the PID as a boxed ushort as ToArray
-                    // supplies it.
-                    ushort pidToRemove = (ushort)deletedRow.Cells[0].Value;
+                    // Column 0 holds the PID as ToArray boxed it, or as text once Show Hex has
+                    // run, so it is read through its text like the other PID lookups.
+                    ushort pidToRemove = Convert.ToUInt16(HexStringToObject(deletedRow.Cells[0].Value.ToString()));
                     for (ushort index = 0; index < myConfig.Count; index++)
                     {
                         if (myConfig[index].PID == pidToRemove)
@@ -1449,10 +1446,11 @@ namespace scr1000_gui.Forms
                         myObj = UInt32.Parse(hexVal, System.Globalization.NumberStyles.AllowHexSpecifier);
                         break;
                     case OzDataTypes.F32:
-                        myObj = Single.Parse(hexVal, System.Globalization.NumberStyles.AllowHexSpecifier);
+                        // Single.Parse takes no hex digits, so the hex is read as an integer.
+                        myObj = (Single)Int32.Parse(hexVal, System.Globalization.NumberStyles.AllowHexSpecifier);
                         break;
                     default:
-                        myObj = System.Single.Parse(hexVal, System.Globalization.NumberStyles.AllowHexSpecifier);
+                        myObj = (System.Single)Int32.Parse(hexVal, System.Globalization.NumberStyles.AllowHexSpecifier);
                         break;
                 }
             }

@@ -112,6 +112,7 @@ namespace scr1000_gui.Forms
             this.bReset.TabIndex = 0;
             this.bReset.Text = "Reset Faults";
             this.bReset.UseVisualStyleBackColor = true;
+            this.bReset.Click += new System.EventHandler(this.bReset_Click);
             // 
             // tmrUpdate
             // 

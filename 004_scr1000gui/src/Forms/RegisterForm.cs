@@ -810,8 +810,8 @@ namespace scr1000_gui.Forms
                 DateTime tmpDt;
                 foreach (DataGridViewRow row in this.dgvParms.Rows)
                 {
-                    //if data is enabled to update
-                    if ((bool)row.Cells[this.colEnabled.Name].EditedFormattedValue)
+                    //if data is enabled to update (Mono gives the FalseValue string, not a bool)
+                    if (Convert.ToBoolean(row.Cells[this.colEnabled.Name].EditedFormattedValue))
                     {
                         //get the timeSpan, test data....
                         tmpTs = new TimeSpan(0, 0, 0, 0, int.Parse(row.Cells[colRate.Name].Value.ToString())+500);
@@ -847,7 +847,7 @@ namespace scr1000_gui.Forms
             foreach (DataGridViewRow row in this.dgvParms.Rows)
             {
                 //if data is enabled to update
-                if ((bool)row.Cells[this.colEnabled.Name].EditedFormattedValue)
+                if (Convert.ToBoolean(row.Cells[this.colEnabled.Name].EditedFormattedValue))
                 {
                     //get the timeSpan, test data....
                     tmpTs = new TimeSpan(0, 0, 0, 0, int.Parse(row.Cells[colRate.Name].Value.ToString()));
@@ -894,8 +894,9 @@ namespace scr1000_gui.Forms
         private void bgStop_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Stopping the update timer only after the queue is empty means values received before
-            // Stop still reach the grid.
-            this.tmrUpdate.Stop();
+            // Stop still reach the grid. A Start since then keeps it running.
+            if (!this.isEnabled)
+                this.tmrUpdate.Stop();
         }
         #endregion // External Events
         #endregion // Events

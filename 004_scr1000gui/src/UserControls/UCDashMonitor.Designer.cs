@@ -94,7 +94,6 @@ namespace scr1000_gui.UserControls
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.AutoSize = true;
             this.Controls.Add(this.panel1);
-            this.MaximumSize = new System.Drawing.Size(320, 20);
             this.MinimumSize = new System.Drawing.Size(320, 20);
             this.Name = "UCDashMonitor";
             this.Size = new System.Drawing.Size(320, 20);

@@ -146,6 +146,13 @@ namespace scr1000_gui.UserControls
                         // Divides the shown value by the register's scaling and truncates toward
                         // zero. With Scaling 0.1, "12.57" gives 125.7, stored as 125.
                         myRegister.DataValue = (int)(valueConverted / myRegister.Scaling);
+                        // Shown with DecimalPlaces places; the bar shows the value as a share of
+                        // ProgressMax, held within 0–100 %.
+                        value = valueConverted.ToString("F" + myDecPlaces);
+                        if (myProgBarMax > 0)
+                        {
+                            progBar.Value = (int)Math.Max(0, Math.Min(100, valueConverted * 100 / myProgBarMax));
+                        }
                     }
                 }
                 else if (myEnums.Count > 0)   //value is a string         
@@ -269,6 +276,8 @@ namespace scr1000_gui.UserControls
             if (newData == DialogResult.OK)
             {
                 ProgressMax = (decimal)newSizef;
+                // Re-runs the Value setter so the bar follows the new maximum.
+                Value = Value;
             }
         }
 

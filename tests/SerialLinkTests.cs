@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using OzModbusLib;
+using scr1000_gui.classes;
+using scr1000_gui.Forms;
+using Xunit;
+
+namespace scr1000_gui.Tests
+{
+    /// <summary>
+    /// The serial link to the device stand-in as MainForm drives it, and the register windows on
+    /// top of it.
+    /// </summary>
+    public class SerialLinkTests
+    {
+        static Register Send(MainForm main, Register reg)
+        {
+            int before = reg.DataValue;
+            reg.ErrorString = "pending";
+            Assert.True((bool)ProgramFixture.Call(main, "QueueMessage", reg));
+            Assert.True(ProgramFixture.Pump(() => reg.ErrorString != "pending"));
+            return reg;
+        }
+
+        [Fact]
+        public void ReadsAndWritesGoThroughTheQueueToTheDevice()
+        {
+            MainForm main = ProgramFixture.Start(true);
+            try
+            {
+                Assert.Equal(2, Send(main, new Register(Register.ModifierType.READ, 1, 4080)).DataValue);
+
+                Send(main, new Register(Register.ModifierType.WRITE, 1, 0x1000, 1234));
+                Assert.Equal(1234, Send(main, new Register(Register.ModifierType.READ, 1, 0x1000)).DataValue);
+
+                Send(main, new Register(Register.ModifierType.WRITE, 1, 0x1002, 0x00012345, Register.DataSize.SIZE_32_BITS));
+                Assert.Equal(0x00012345, Send(main, new Register(Register.ModifierType.READ, 1, 0x1002, Register.DataSize.SIZE_32_BITS)).DataValue);
+            }
+            finally
+            {
+                ProgramFixture.Stop(main);
+            }
+        }
+
+        [Fact]
+        public void DeviceExceptionReplyCarriesItsCode()
+        {
+            ModbusSerialDriver port = new ModbusSerialDriver();
+            Assert.True(port.OpenPort(ProgramFixture.DevicePort, 57600, System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One, System.IO.Ports.Handshake.None));
+            try
+            {
+                OzModbusMsg rx = null;
+                port.Transfer(new OzModbusMsgReadRegRequest(1, 0x1000, 200), ref rx);
+                Assert.Equal(FunctionType.EXCEPTION_RESPONSE, rx.FunctionCode & FunctionType.EXCEPTION_RESPONSE);
+                Assert.Equal(OperationStatus.ILLEGAL_DATA_VALUE, rx.Status);
+            }
+            finally
+            {
+                port.ClosePort();
+            }
+        }
+
+        [Fact]
+        public void MonitorShowsScaledValueAndReopensAndDeletesFromItsMenu()
+        {
+            MainForm main = ProgramFixture.Start(true);
+            try
+            {
+                ProgramFixture.Call(main, "mnuViewRxRegsAdd_Click", main, EventArgs.Empty);
+                List<RegisterForm> monitors = (List<RegisterForm>)ProgramFixture.Field(main, "myMonitors");
+                RegisterForm monitor = monitors.Single();
+                ((TextBox)ProgramFixture.Field(monitor, "txtAddress")).Text = "4080";
+                ((TextBox)ProgramFixture.Field(monitor, "txtScaling")).Text = "0.5";
+                ProgramFixture.Call(monitor, "bAdd_Click", monitor, EventArgs.Empty);
+
+                DataGridView grid = (DataGridView)ProgramFixture.Field(monitor, "dgvParms");
+                DataGridViewColumn value = (DataGridViewColumn)ProgramFixture.Field(monitor, "colValue");
+                DataGridViewRow row = grid.Rows[grid.Rows.Count - 1];
+                Assert.True(ProgramFixture.Pump(() => row.Cells[value.Index].Value.ToString() == "1.0"));
+
+                ToolStripMenuItem menu = (ToolStripMenuItem)ProgramFixture.Field(main, "mnuViewRxRegs");
+                ToolStripItem item = menu.DropDownItems[menu.DropDownItems.Count - 1];
+                monitor.Close();
+                Assert.False(monitor.Visible);
+                ProgramFixture.Call(main, "mnuViewRxRegsDev_Click", item, EventArgs.Empty);
+                Assert.True(monitor.Visible);
+            }
+            finally
+            {
+                ProgramFixture.Stop(main);
+            }
+        }
+
+        [Fact]
+        public void CommandRowIsWrittenToTheDeviceAtItsRate()
+        {
+            MainForm main = ProgramFixture.Start(true);
+            try
+            {
+                ProgramFixture.Call(main, "mnuViewTxRegsAdd_Click", main, EventArgs.Empty);
+                RegisterForm command = ((List<RegisterForm>)ProgramFixture.Field(main, "myMonitors")).Single();
+                ((TextBox)ProgramFixture.Field(command, "txtAddress")).Text = "4200";
+                ProgramFixture.Call(command, "bAdd_Click", command, EventArgs.Empty);
+                DataGridView grid = (DataGridView)ProgramFixture.Field(command, "dgvParms");
+                DataGridViewColumn raw = (DataGridViewColumn)ProgramFixture.Field(command, "colRawValue");
+                grid.Rows[grid.Rows.Count - 1].Cells[raw.Index].Value = "77";
+
+                // Replies reach every window, so the device is read back only after the row's rate.
+                ProgramFixture.Pump(() => false, 1500);
+                Assert.Equal(77, Send(main, new Register(Register.ModifierType.READ, 1, 4200)).DataValue);
+            }
+            finally
+            {
+                ProgramFixture.Stop(main);
+            }
+        }
+    }
+}
