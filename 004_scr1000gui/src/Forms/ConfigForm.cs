@@ -320,8 +320,8 @@ namespace scr1000_gui.Forms
                 }
             }
 
-            //read from target
-            this.ReadOne(myConfig[index].PID.ToString());
+            //read from target, by the ID as the grid shows it
+            this.ReadOne(this.cmxHex.Checked ? DecToHexString(myConfig[index].PID) : myConfig[index].PID.ToString());
         }
 
         private void RunFilter(bool showMatches, string filter)
@@ -888,6 +888,12 @@ namespace scr1000_gui.Forms
             if (e.ColumnIndex >= 0 && e.RowIndex >= 0)
             {
                 prevCellValue = dgvConfig[e.ColumnIndex, e.RowIndex].Value;
+                // Mono parses the typed text with the converter of the value the cell holds, so a
+                // decimal there refuses hex such as "0x200"; the cell keeps the value as text.
+                if (prevCellValue != null)
+                {
+                    dgvConfig[e.ColumnIndex, e.RowIndex].Value = prevCellValue.ToString();
+                }
             }
         }
 
@@ -1419,7 +1425,11 @@ namespace scr1000_gui.Forms
 
         private void bgStop_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            tmrUpdate.Stop();
+            // A Start since the Stop keeps the timer running.
+            if (!isEnabled)
+            {
+                tmrUpdate.Stop();
+            }
         }
 
         /* ***** UTILITY FUNCTION *** */

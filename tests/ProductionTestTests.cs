@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using ProductionTest;
+using ProductionTest.classes;
+using Xunit;
+
+namespace scr1000_gui.Tests
+{
+    /// <summary>
+    /// Tools › Production Test: scripts run through MainForm's send path to the CAN IO tester and
+    /// their REPORT rows end up in the PDF report.
+    /// </summary>
+    public class ProductionTestTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "scr_prod_" + Guid.NewGuid().ToString("N"));
+
+        public ProductionTestTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        string Write(string name, params string[] lines)
+        {
+            string path = Path.Combine(dir, name);
+            File.WriteAllLines(path, lines);
+            return path;
+        }
+
+        /// <summary>The text shown by the report, in page order.</summary>
+        static List<string> PdfStrings(string path)
+        {
+            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(path);
+            List<string> strings = new List<string>();
+            for (int page = 1; page <= reader.NumberOfPages; page++)
+            {
+                foreach (Match m in Regex.Matches(Encoding.ASCII.GetString(reader.GetPageContent(page)), @"\((.*?)\)\s*Tj"))
+                {
+                    strings.Add(m.Groups[1].Value);
+                }
+            }
+            return strings;
+        }
+
+        [Fact]
+        public void RunWritesAPassedAndAFailedRowToTheReport()
+        {
+            string dutName = "Board " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string serial = "SN" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Write("range.test",
+                "NAME,Range check",
+                "WRITE,1,121,1,50",
+                "WRITE,1,122,1,3",
+                "CHECK,1,121,1,40,60",
+                "REPORT,1,121,1.1,In range,V",
+                "CHECK,1,122,1,5,9",
+                "REPORT,1,122,1.2,Out of range,V");
+            string dutFile = Write("board.dut", "DUT," + dutName, "PROCEDURE,TP-1", "EQUIP,DMM-1,123", "PATH," + dir, "FILE,Range check,range.test");
+
+            MainForm main = ProgramFixture.Start(false);
+            // Answers every dialog the run opens (equipment serials, messages) with Cancel.
+            Timer closer = new Timer { Interval = 100 };
+            closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) f.DialogResult = DialogResult.Cancel; };
+            try
+            {
+                ProgramFixture.Call(main, "mnuViewTest_Click", null, EventArgs.Empty);
+                TestForm tester = (TestForm)ProgramFixture.Field(ProgramFixture.Field(main, "myTester"), "tester");
+                tester.ReportDirectory = dir;
+                Assert.Equal(0, ProgramFixture.Call(tester, "DutAdd", dutFile));
+                TreeNode node = ((TreeView)ProgramFixture.Field(tester, "tvTests")).Nodes.Cast<TreeNode>().Single(n => n.Text == dutName);
+                node.Checked = node.Nodes[0].Checked = true;
+                ProgramFixture.Call(tester, "DutLoadEquip", dutName);
+                ((TextBox)ProgramFixture.Field(tester, "txtSn")).Text = serial;
+                closer.Start();
+
+                // Without a user name the run is refused and nothing is written.
+                ProgramFixture.Call(tester, "TestsStart");
+                Assert.False(tester.InProgress);
+
+                ((TextBox)ProgramFixture.Field(tester, "txtUser")).Text = "Tester";
+                ProgramFixture.Call(tester, "TestsStart");
+                Assert.True(tester.InProgress);
+                Assert.True(ProgramFixture.Pump(() => !tester.InProgress, 20000));
+
+                // The report name is the serial and a time stamp, written into the report folder.
+                string pdf = Directory.GetFiles(dir, "*" + serial + "*.pdf").Concat(
+                    Directory.GetFiles(Path.GetTempPath(), "*" + serial + "*.pdf")).Single();
+                List<string> text = PdfStrings(pdf);
+                File.Delete(pdf);
+                Assert.Equal(new[] { "1.1", "In range", "V", "40 - 60", "50", "PASSED" }, text.Skip(text.IndexOf("1.1")).Take(6));
+                Assert.Equal(new[] { "1.2", "Out of range", "V", "5 - 9", "3", "FAILED" }, text.Skip(text.IndexOf("1.2")).Take(6));
+                Assert.Contains("DMM-1", text);
+            }
+            finally
+            {
+                closer.Stop();
+                ProgramFixture.Stop(main);
+            }
+        }
+
+        [Fact]
+        public void NewDutIsWrittenToAFileThatLoadsBack()
+        {
+            string path = Path.Combine(dir, "new.dut");
+            DutReader dut = new DutReader("New board", "TP-2", path);
+            dut.Equipment.Add(new TestOpEquipment(new[] { "EQUIP", "PSU-1", "77" }));
+
+            Assert.Equal(DutReader.Errors.NONE, dut.Save());
+            DutReader again = new DutReader(path, null);
+            Assert.Equal("New board", again.DutName);
+            Assert.Equal("77", again.Equipment[0].SerialNumber);
+        }
+
+        [Fact]
+        public void EnteredValueIsKeptScaledAndStoredRaw()
+        {
+            // An INPUT with scale 0.1 stores what the operator typed as its Value, as Run does.
+            TestOpInput input = new TestOpInput(new[] { "INPUT", "2", "200", "0.1", "0", "10", "Entry", "Enter a value" });
+            input.Value = 7.5f;
+
+            Assert.Equal(75, input.U16Data);
+            Assert.Equal(7.5f, input.Value);
+        }
+    }
+}
