@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using scr1000_gui.classes;
 using scr1000_gui.Forms;
 using Xunit;
+using static scr1000_gui.Tests.ProgramFixture;
 
 namespace scr1000_gui.Tests
 {
@@ -13,17 +14,10 @@ namespace scr1000_gui.Tests
     /// </summary>
     public class ConfigFormTests
     {
-        static Register Send(MainForm main, Register reg)
-        {
-            reg.ErrorString = "pending";
-            Assert.True(main.Form_RequestHandler(reg, EventArgs.Empty));
-            Assert.True(ProgramFixture.Pump(() => reg.ErrorString != "pending"));
-            return reg;
-        }
-
         /// <summary>
         /// Starts the program connected, with 0x1100 = deviceValue, and opens the window on a
-        /// file of a U16 and an F32 in Q8; returns once both rows have their device values.
+        /// file of a read/write U16 and a write-only F32 in Q8; returns once the U16 row has its
+        /// device value.
         /// </summary>
         static ConfigForm Open(MainForm main, int deviceValue)
         {
@@ -31,7 +25,7 @@ namespace scr1000_gui.Tests
             File.WriteAllLines(file, new[] {
                 "PID,DataType,Name,Description,Units,Value,Default,Min,Max,Access",
                 "4352,0,Limit,Current limit,A,100,100,0,500,3",
-                "4354,7,Gain,Loop gain,Q8,1.5,1,0,1000,3" });
+                "4354,7,Gain,Loop gain,Q8,1.5,1,0,1000,2" });
             Send(main, new Register(Register.ModifierType.WRITE, 1, 0x1100, deviceValue));
             Send(main, new Register(Register.ModifierType.WRITE, 1, 0x1102, 0, Register.DataSize.SIZE_32_BITS));
             Properties.Settings.Default.lastConfigFile = file;
@@ -40,7 +34,7 @@ namespace scr1000_gui.Tests
             DataGridView grid = Grid(cfg);
             int target = ((DataGridViewColumn)ProgramFixture.Field(cfg, "dgColRealValue")).Index;
             Assert.True(ProgramFixture.Pump(() => grid.Rows[0].Cells[target].Value.ToString() == deviceValue.ToString() &&
-                !grid.Rows[0].ReadOnly && !grid.Rows[1].ReadOnly));
+                !grid.Rows[0].ReadOnly));
             return cfg;
         }
 
@@ -58,7 +52,8 @@ namespace scr1000_gui.Tests
                 ConfigForm cfg = Open(main, 321);
                 DataGridView grid = Grid(cfg);
 
-                // Hex typed into the Q8 row is its register value: 0x200 is 2.0, written by 0x10.
+                // Hex typed into the Q8 row (never read, so it holds the file's decimal) is its
+                // register value: 0x200 is 2.0, written by 0x10.
                 grid.CurrentCell = grid[((DataGridViewColumn)ProgramFixture.Field(cfg, "dgColNewValue")).Index, 1];
                 Assert.True(grid.BeginEdit(true));
                 grid.EditingControl.Text = "0x200";
@@ -87,8 +82,9 @@ namespace scr1000_gui.Tests
                 Assert.Equal(1, grid.Rows.Count);
                 Assert.False(list.GetItemChecked(0));
 
-                // Ticking it again in the custom list reads it anew.
-                Send(main, new Register(Register.ModifierType.WRITE, 1, 0x1100, 77));
+                // Ticking it again in the custom list reads it anew. The write goes as for
+                // destination 0, so its echo does not reach the row.
+                Send(main, new Register(Register.ModifierType.WRITE, 0, 0x1100, 77));
                 list.SetItemChecked(0, true);
                 list.SelectedIndex = 0;
                 int target = ((DataGridViewColumn)ProgramFixture.Field(cfg, "dgColRealValue")).Index;

@@ -5,6 +5,7 @@ using scr1000_gui.classes;
 using scr1000_gui.Forms;
 using scr1000_gui.UserControls;
 using Xunit;
+using static scr1000_gui.Tests.ProgramFixture;
 
 namespace scr1000_gui.Tests
 {
@@ -14,14 +15,6 @@ namespace scr1000_gui.Tests
     /// </summary>
     public class DashTests
     {
-        static Register Send(MainForm main, Register reg)
-        {
-            reg.ErrorString = "pending";
-            Assert.True(main.Form_RequestHandler(reg, EventArgs.Empty));
-            Assert.True(ProgramFixture.Pump(() => reg.ErrorString != "pending"));
-            return reg;
-        }
-
         static int Read(MainForm main, ushort address)
         {
             return Send(main, new Register(Register.ModifierType.READ, 1, address)).DataValue;

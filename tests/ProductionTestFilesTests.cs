@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using ProductionTest;
 using ProductionTest.classes;
 using Xunit;
@@ -12,27 +13,8 @@ namespace scr1000_gui.Tests
     /// <summary>
     /// The production test's files: .test scripts, .dut files and the PDF report.
     /// </summary>
-    public class ProductionTestFilesTests : IDisposable
+    public class ProductionTestFilesTests : TempFolder
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "scr_pt_" + Guid.NewGuid().ToString("N"));
-
-        public ProductionTestFilesTests()
-        {
-            Directory.CreateDirectory(dir);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(dir, true);
-        }
-
-        string Write(string name, params string[] lines)
-        {
-            string path = Path.Combine(dir, name);
-            File.WriteAllLines(path, lines);
-            return path;
-        }
-
         static List<OperatorTypes> Queued(TestReader reader)
         {
             object queue = typeof(TestReader).GetField("myTest", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(reader);
@@ -122,21 +104,48 @@ namespace scr1000_gui.Tests
             report.WriteResult(item);
             report.CloseReport();
 
-            string text = PdfText(pdf);
+            List<string> text = PdfStrings(pdf);
             Assert.Contains("DMM-1", text);
             Assert.Contains("Voltage", text);
             Assert.Contains("FAILED", text);
         }
+    }
 
-        static string PdfText(string path)
+    /// <summary>A folder of its own for each test, deleted afterwards.</summary>
+    public abstract class TempFolder : IDisposable
+    {
+        protected readonly string dir = Path.Combine(Path.GetTempPath(), "scr_test_" + Guid.NewGuid().ToString("N"));
+
+        protected TempFolder()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        protected string Write(string name, params string[] lines)
+        {
+            string path = Path.Combine(dir, name);
+            File.WriteAllLines(path, lines);
+            return path;
+        }
+
+        /// <summary>The text shown by a PDF report, in page order.</summary>
+        protected static List<string> PdfStrings(string path)
         {
             iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(path);
-            StringBuilder text = new StringBuilder();
+            List<string> strings = new List<string>();
             for (int page = 1; page <= reader.NumberOfPages; page++)
             {
-                text.Append(Encoding.ASCII.GetString(reader.GetPageContent(page)));
+                foreach (Match m in Regex.Matches(Encoding.ASCII.GetString(reader.GetPageContent(page)), @"\((.*?)\)\s*Tj"))
+                {
+                    strings.Add(m.Groups[1].Value);
+                }
             }
-            return text.ToString();
+            return strings;
         }
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ProductionTest;
 using ProductionTest.classes;
@@ -15,42 +13,8 @@ namespace scr1000_gui.Tests
     /// Tools › Production Test: scripts run through MainForm's send path to the CAN IO tester and
     /// their REPORT rows end up in the PDF report.
     /// </summary>
-    public class ProductionTestTests : IDisposable
+    public class ProductionTestTests : TempFolder
     {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "scr_prod_" + Guid.NewGuid().ToString("N"));
-
-        public ProductionTestTests()
-        {
-            Directory.CreateDirectory(dir);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(dir, true);
-        }
-
-        string Write(string name, params string[] lines)
-        {
-            string path = Path.Combine(dir, name);
-            File.WriteAllLines(path, lines);
-            return path;
-        }
-
-        /// <summary>The text shown by the report, in page order.</summary>
-        static List<string> PdfStrings(string path)
-        {
-            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(path);
-            List<string> strings = new List<string>();
-            for (int page = 1; page <= reader.NumberOfPages; page++)
-            {
-                foreach (Match m in Regex.Matches(Encoding.ASCII.GetString(reader.GetPageContent(page)), @"\((.*?)\)\s*Tj"))
-                {
-                    strings.Add(m.Groups[1].Value);
-                }
-            }
-            return strings;
-        }
-
         [Fact]
         public void RunWritesAPassedAndAFailedRowToTheReport()
         {

@@ -51,6 +51,18 @@ namespace scr1000_gui.Tests
             return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
         }
 
+        /// <summary>
+        /// Sends a register the way the program's windows do (MainForm.Form_RequestHandler) and
+        /// waits for the reply to be put in it.
+        /// </summary>
+        public static Register Send(MainForm main, Register reg)
+        {
+            reg.ErrorString = "pending";
+            Assert.True(main.Form_RequestHandler(reg, EventArgs.Empty));
+            Assert.True(Pump(() => reg.ErrorString != "pending"));
+            return reg;
+        }
+
         /// <summary>Runs the message loop until the condition holds or the time runs out.</summary>
         public static bool Pump(Func<bool> until, int milliseconds = 5000)
         {

@@ -6,6 +6,7 @@ using OzModbusLib;
 using scr1000_gui.classes;
 using scr1000_gui.Forms;
 using Xunit;
+using static scr1000_gui.Tests.ProgramFixture;
 
 namespace scr1000_gui.Tests
 {
@@ -15,15 +16,6 @@ namespace scr1000_gui.Tests
     /// </summary>
     public class SerialLinkTests
     {
-        static Register Send(MainForm main, Register reg)
-        {
-            int before = reg.DataValue;
-            reg.ErrorString = "pending";
-            Assert.True((bool)ProgramFixture.Call(main, "QueueMessage", reg));
-            Assert.True(ProgramFixture.Pump(() => reg.ErrorString != "pending"));
-            return reg;
-        }
-
         [Fact]
         public void ReadsAndWritesGoThroughTheQueueToTheDevice()
         {
