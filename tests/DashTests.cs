@@ -58,8 +58,9 @@ namespace scr1000_gui.Tests
                 Assert.Equal(77, Read(main, 0x0000));
                 Assert.Equal(0, Read(main, 0x0001));
 
-                // Reset Faults sends the register given to AddReset: here one that clears 0x4001.
-                dash.AddReset(new Register(Register.ModifierType.WRITE, 1, 0x4001, 0));
+                // Reset Faults clears the fault register 0x4001.
+                Send(main, new Register(Register.ModifierType.WRITE, 1, 0x4001, 3));
+                Assert.True(ProgramFixture.Pump(() => faults.All(f => f.Status == UCDashFault.FaultType.FAULT)));
                 ((Button)ProgramFixture.Field(dash, "bReset")).PerformClick();
                 Assert.True(ProgramFixture.Pump(() => faults.All(f => f.Status == UCDashFault.FaultType.NONE)));
             }

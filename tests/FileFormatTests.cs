@@ -25,13 +25,14 @@ namespace scr1000_gui.Tests
         {
             List<Register> regs = new List<Register> {
                 new Register(Register.ModifierType.READ, 0, 0x4002, 0, 0.1m, Register.DataSize.SIZE_16_BITS),
-                new Register(Register.ModifierType.WRITE, 2, 0x1000, -1234, 1m, Register.DataSize.SIZE_32_BITS) };
+                new Register(Register.ModifierType.WRITE, 2, 0x1000, -1234, 1m, Register.DataSize.SIZE_32_BITS),
+                new Register(Register.ModifierType.WRITE, 2, 0x1002, 70000, 1m, Register.DataSize.SIZE_32_BITS) };
 
             Assert.True(RegFileReader.Save(file, binary, regs));
             List<Register> loaded = null;
             Assert.True(RegFileReader.Load(file, binary, ref loaded));
 
-            Assert.Equal(2, loaded.Count);
+            Assert.Equal(regs.Count, loaded.Count);
             for (int i = 0; i < regs.Count; i++)
             {
                 Assert.Equal(regs[i].AccessType, loaded[i].AccessType);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -63,23 +64,28 @@ namespace scr1000_gui.Tests
         [Fact]
         public void DutFileLoadsTestsRelativeToItselfAndSavesBack()
         {
-            string script = Write("a.test", "NAME,A");
-            string dutFile = Write("board.dut",
+            // Scripts beside the .dut, in a folder under it and in a sibling folder.
+            Directory.CreateDirectory(Path.Combine(dir, "dut", "sub"));
+            Directory.CreateDirectory(Path.Combine(dir, "other"));
+            string[] scripts = { Write("dut/a.test", "NAME,A"), Write("dut/sub/b.test", "NAME,B"), Write("other/c.test", "NAME,C") };
+            string dutFile = Write("dut/board.dut",
                 "DUT,SCR1000",
                 "PROCEDURE,TP-100",
                 "EQUIP,DMM-1,123",
                 "PATH," + dir,
-                "FILE,Test A,.\\a.test");
+                "FILE,Test A,.\\a.test",
+                "FILE,Test B,.\\sub\\b.test",
+                "FILE,Test C,..\\other\\c.test");
 
             DutReader dut = new DutReader(dutFile, null);
             Assert.Equal("SCR1000", dut.DutName);
             Assert.Equal("TP-100", dut.ProcedureNumber);
-            Assert.Equal(script, dut.TestScripts[0].FilePath);
+            Assert.Equal(scripts, dut.TestScripts.Select(t => t.FilePath));
             Assert.Equal("123", dut.Equipment[0].SerialNumber);
 
             Assert.Equal(DutReader.Errors.NONE, dut.Save());
             DutReader again = new DutReader(dutFile, null);
-            Assert.Equal(script, again.TestScripts[0].FilePath);
+            Assert.Equal(scripts, again.TestScripts.Select(t => Path.GetFullPath(t.FilePath)));
             Assert.Equal(new[] { dir }, again.Paths);
             Assert.Equal("DMM-1", again.Equipment[0].PartNumber);
         }

@@ -50,8 +50,9 @@ namespace scr1000_gui.Tests
                 ProgramFixture.Call(tester, "TestsStart");
                 Assert.False(tester.InProgress);
 
+                // Settings › Tests › Run starts the checked tests.
                 ((TextBox)ProgramFixture.Field(tester, "txtUser")).Text = "Tester";
-                ProgramFixture.Call(tester, "TestsStart");
+                ProgramFixture.Call(tester, "mnuSetTestsRun_Click", null, EventArgs.Empty);
                 Assert.True(tester.InProgress);
                 Assert.True(ProgramFixture.Pump(() => !tester.InProgress, 20000));
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using OzCanDriverLib;
 using OzModbusLib;
 using scr1000_gui.classes;
 using scr1000_gui.Forms;
@@ -52,6 +53,35 @@ namespace scr1000_gui.Tests
             {
                 port.ClosePort();
             }
+        }
+
+        [Fact]
+        public void CanBitRateIsKeptAsItsCode()
+        {
+            CommsForm.CommsDesc serial = new CommsForm.CommsDesc(ProgramFixture.DevicePort, 19200, 1);
+            CommsForm.CommsDesc can = new CommsForm.CommsDesc(null, (int)OzCanBitRate._500K, 1);
+            // Picks 1M and the CAN channel in the open dialog, then presses OK.
+            Timer picker = new Timer { Interval = 100 };
+            picker.Tick += (s, e) =>
+            {
+                foreach (CommsForm f in Application.OpenForms.OfType<CommsForm>().ToArray())
+                {
+                    ((ComboBox)ProgramFixture.Field(f, "cbCanBaud")).SelectedIndex = 0;
+                    ((ComboBox)ProgramFixture.Field(f, "cbCanPort")).SelectedIndex = 0;
+                    ((Button)ProgramFixture.Field(f, "bOk")).PerformClick();
+                }
+            };
+            picker.Start();
+            try
+            {
+                Assert.Equal(DialogResult.OK, CommsForm.Show(ref serial, ref can));
+            }
+            finally
+            {
+                picker.Stop();
+            }
+            Assert.Equal((int)OzCanBitRate._1M, can.baudRate);
+            Assert.Equal(CanDriver.FindAllDevices(null)[0].devName, can.portName);
         }
 
         [Fact]

@@ -337,7 +337,7 @@ namespace ProductionTest
                         if (String.Compare(Path.GetDirectoryName(dutRoot), Path.GetDirectoryName(testPath), true) == 0)
                         {
                             //same directory
-                            path = relRoot + @"\" + Path.GetFileName(testPath);
+                            path = relRoot + Path.DirectorySeparatorChar + Path.GetFileName(testPath);
                         }
                         else
                         {
@@ -345,13 +345,13 @@ namespace ProductionTest
                             // Walk up from the definition file's folder, adding one "\.." per
                             // level, until the test path lies under it. For example,
                             // C:\a\b\dut.csv and C:\a\c\t.txt give ".\..", then a root of C:\a.
-                            while (!testPath.StartsWith(dutRoot + @"\", StringComparison.OrdinalIgnoreCase))
+                            while (!testPath.StartsWith(dutRoot + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                             {
-                                relRoot = relRoot + @"\..";
+                                relRoot = relRoot + Path.DirectorySeparatorChar + "..";
                                 dutRoot = Path.GetDirectoryName(dutRoot);
-                                // A drive root comes back with a trailing backslash. It is trimmed
-                                // so the "\" added in the loop test is not doubled.
-                                if (dutRoot.EndsWith(@"\"))
+                                // A root comes back with a trailing separator. It is trimmed so the
+                                // separator added in the loop test is not doubled.
+                                if (dutRoot.EndsWith(Path.DirectorySeparatorChar.ToString()))
                                     dutRoot = dutRoot.Substring(0, dutRoot.Length - 1);
                             }
                             // Continuing the example, the remainder of the test path gives

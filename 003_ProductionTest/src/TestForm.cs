@@ -1588,9 +1588,8 @@ namespace ProductionTest
 
         private void lbEquip_DoubleClick(object sender, EventArgs e)
         {
-            // This relies on the ListBox DoubleClick args being MouseEventArgs.
-            MouseEventArgs me = (MouseEventArgs)e;
-            int index = lbEquip.IndexFromPoint(me.Location);
+            // The point is taken from the pointer, as Mono raises DoubleClick with plain EventArgs.
+            int index = lbEquip.IndexFromPoint(lbEquip.PointToClient(Control.MousePosition));
             if (index != ListBox.NoMatches)
             {
                 lbEquip.SelectedIndex = index;
@@ -2018,7 +2017,7 @@ namespace ProductionTest
         }
 
         /// <summary>
-        /// Only logs the checked tests; it does not start a run.
+        /// Logs the checked tests, then starts a run of them.
         /// </summary>
         private void mnuSetTestsRun_Click(object sender, EventArgs e)
         {
@@ -2033,6 +2032,7 @@ namespace ProductionTest
                     }
                 }
             }
+            TestsStart();
         }
 
         private void mnuSetTestsAll_Click(object sender, EventArgs e)

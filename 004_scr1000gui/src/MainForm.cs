@@ -312,6 +312,9 @@ namespace scr1000_gui
       {
         devCount = mnuViewRxRegs.DropDownItems.Count - 2;
       }
+      // After a Delete… that number can still be in use: take the next free one.
+      while (myMonitors.Exists(f => f.Text == "Monitor " + devCount))
+        devCount++;
 
       if (myComms.port.IsOpen)
       {
@@ -401,6 +404,9 @@ namespace scr1000_gui
       {
         devCount = mnuViewTxRegs.DropDownItems.Count - 2;
       }
+      // After a Delete… that number can still be in use: take the next free one.
+      while (myMonitors.Exists(f => f.Text == "Command " + devCount))
+        devCount++;
 
       if (myComms.port.IsOpen)
       {

@@ -468,7 +468,8 @@ namespace scr1000_gui.Forms
             this.serPort.portName = this.cbPort.Items[this.cbPort.SelectedIndex].ToString();
             if (this.canPort != null)
             {
-                this.canPort.baudRate = int.Parse(this.cbCanBaud.Items[this.cbCanBaud.SelectedIndex].ToString());
+                // The list is filled in code order, so the selected index is the CANBaudRate code.
+                this.canPort.baudRate = this.cbCanBaud.SelectedIndex;
                 this.canPort.portName = this.cbCanPort.Items[this.cbCanPort.SelectedIndex].ToString();
             }
             // Closing ends the modal dialog, so ShowDialog returns. Show still reads serPort

@@ -43,6 +43,7 @@ namespace scr1000_gui.Forms
             Register tmp = new Register(Register.ModifierType.READ, 0x0A, 0x4001, 1, Register.DataSize.SIZE_16_BITS);
             AddFault(0x00, "OVR TEMP", tmp);
             AddFault(0x01, "Phase A Current", tmp);
+            AddReset(new Register(Register.ModifierType.WRITE, 0x0A, 0x4001, 0, Register.DataSize.SIZE_16_BITS));
 
             tmp = new Register(Register.ModifierType.READ, 0x0A, 0x4002, 1, Register.DataSize.SIZE_16_BITS);
             AddStatus("input voltage", (decimal)500, true, tmp, 5000);

@@ -105,7 +105,7 @@ namespace scr1000_gui.classes
             Register.ModifierType modifier;
             Register.DataSize dataSize;
             ushort address;
-            short defaultValue;
+            int defaultValue;
             decimal scaling;
             Byte targetDevice;
 
@@ -143,7 +143,7 @@ namespace scr1000_gui.classes
                         if (node.LocalName == "ADDRESS")
                             address = ushort.Parse(node.InnerText);
                         if (node.LocalName == "DEFAULT_VALUE")
-                            defaultValue= Int16.Parse(node.InnerText);
+                            defaultValue= int.Parse(node.InnerText);
                         if (node.LocalName == "SCALING")
                             scaling = decimal.Parse(node.InnerText);
                         if (node.LocalName == "TARGET_ID")
