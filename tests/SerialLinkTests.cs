@@ -30,6 +30,12 @@ namespace scr1000_gui.Tests
 
                 Send(main, new Register(Register.ModifierType.WRITE, 1, 0x1002, 0x00012345, Register.DataSize.SIZE_32_BITS));
                 Assert.Equal(0x00012345, Send(main, new Register(Register.ModifierType.READ, 1, 0x1002, Register.DataSize.SIZE_32_BITS)).DataValue);
+
+                // Disconnect and connect again with the production tester open: its CAN device is open again.
+                ProgramFixture.Call(main, "mnuViewTest_Click", null, EventArgs.Empty);
+                ProgramFixture.Call(main, "mnuCommsDis_Click", null, EventArgs.Empty);
+                ProgramFixture.Call(main, "mnuCommsCon_Click", null, EventArgs.Empty);
+                Assert.True(((CanDriver)ProgramFixture.Field(ProgramFixture.Field(main, "myTester"), "canDevice")).IsOpen);
             }
             finally
             {

@@ -36,7 +36,8 @@ namespace scr1000_gui
 
     /// <summary>
     /// Serial link state. It is a struct field, so members are changed directly on myComms.
-    /// rxMissed is written by the handler thread and read by the status timer.
+    /// rxMissed is written by the handler thread and read by the status timer. The queues are
+    /// shared by the UI thread and the handler thread, so every use of them holds queueLock.
     /// </summary>
     struct CommsPort
     {
@@ -50,6 +51,7 @@ namespace scr1000_gui
 
       public Queue<Register>    txQueue;
       public Queue<Register>    rxQueue;
+      public object             queueLock;
 
       public bool               rxMissed;
     }
@@ -86,6 +88,7 @@ namespace scr1000_gui
 
       myComms.txQueue = new Queue<Register>();
       myComms.rxQueue = new Queue<Register>();
+      myComms.queueLock = new object();
 
       AboutBox ab = new AboutBox();
       this.Text = ab.AssemblyTitle;
@@ -614,16 +617,23 @@ namespace scr1000_gui
 
         if (myComms.txQueue != null)
         {
-          myComms.txQueue.Clear();
+          lock (myComms.queueLock)
+            myComms.txQueue.Clear();
         }
         if (myComms.rxQueue != null)
         {
-          myComms.rxQueue.Clear();
+          lock (myComms.queueLock)
+            myComms.rxQueue.Clear();
         }
         myComms.protocol = new ProtocolModbus();
         myComms.protocol.Init();
 
         StartAllChildren();
+        // CloseComms closed the tester's CAN device; it is opened again with the link.
+        if (myTester.canDevice != null && myTester.canDevice.IsOpen == false)
+        {
+          OpenCanTestPort();
+        }
 
         Properties.Settings.Default.serDevName = myComms.port.PortName;
         Properties.Settings.Default.serDevBaud = myComms.port.BaudRate;
@@ -647,7 +657,7 @@ namespace scr1000_gui
 
     /// <summary>
     /// Children are stopped before the port closes so they stop issuing requests. The CAN test
-    /// device is closed here too.
+    /// device is closed here too, and OpenComms opens it again.
     /// </summary>
     private void CloseComms()
     {
@@ -665,17 +675,19 @@ namespace scr1000_gui
       }
       if (myComms.txQueue != null)
       {
-        myComms.txQueue.Clear();
+        lock (myComms.queueLock)
+          myComms.txQueue.Clear();
       }
       if (myComms.rxQueue != null)
       {
-        myComms.rxQueue.Clear();
+        lock (myComms.queueLock)
+          myComms.rxQueue.Clear();
       }
 
       clsGlobal.g_DebugLog.WriteLine(new DebugLog.LogMsg(DebugLogLevel.Low, "Closing " + myComms.port.PortName));
 
       if (myTester.canDevice != null)
-        myTester.canDevice.Close();
+        CloseCanTestPort();
 
       tmrStatus.Stop();
       stsComms.Text = "Closed";
@@ -745,7 +757,8 @@ namespace scr1000_gui
     {
       if (myComms.port.IsOpen)
       {
-        myComms.txQueue.Enqueue(regRequest);
+        lock (myComms.queueLock)
+          myComms.txQueue.Enqueue(regRequest);
         myComms.msgHandlerEvent.Set();
         return true;
       }
@@ -753,11 +766,13 @@ namespace scr1000_gui
       {
         if (myComms.txQueue != null)
         {
-          myComms.txQueue.Clear();
+          lock (myComms.queueLock)
+            myComms.txQueue.Clear();
         }
         if (myComms.rxQueue != null)
         {
-          myComms.rxQueue.Clear();
+          lock (myComms.queueLock)
+            myComms.rxQueue.Clear();
         }
         return false;
       }
@@ -775,7 +790,10 @@ namespace scr1000_gui
       {
         while (myComms.txQueue.Count > 0)
         {
-          Register reg = myComms.txQueue.Dequeue();
+          Register reg = null;
+          lock (myComms.queueLock)
+            if (myComms.txQueue.Count > 0)
+              reg = myComms.txQueue.Dequeue();
           if (reg != null)
           {
             FunctionType func;
@@ -829,7 +847,8 @@ namespace scr1000_gui
                   classes.clsGlobal.g_DebugLog.WriteLine(new DebugLog.LogMsg(DebugLogLevel.Low, "Err:  " + rxMsg.ToString() + " " + rxMsg.Status.ToDescription()));
                   reg.ErrorString = rxMsg.Status.ToDescription();
                   reg.DataValue = (int)ConvertModbusStatus(rxMsg.Status);
-                  myComms.rxQueue.Enqueue(reg);
+                  lock (myComms.queueLock)
+                    myComms.rxQueue.Enqueue(reg);
                 }
                 else
                 {
@@ -862,7 +881,8 @@ namespace scr1000_gui
                       reg.ErrorString = "Data Payload too small.";
                     }
                   }
-                  myComms.rxQueue.Enqueue(reg);
+                  lock (myComms.queueLock)
+                    myComms.rxQueue.Enqueue(reg);
                   classes.clsGlobal.g_DebugLog.WriteLine(new DebugLog.LogMsg(DebugLogLevel.Low, "Rcvd: " + rxMsg.ToString() + " Value: " + ((int)tmp).ToString()));
                 }
               }
@@ -885,7 +905,12 @@ namespace scr1000_gui
     {
       while (myComms.rxQueue.Count > 0)
       {
-        Register reg = myComms.rxQueue.Dequeue();
+        Register reg = null;
+        lock (myComms.queueLock)
+          if (myComms.rxQueue.Count > 0)
+            reg = myComms.rxQueue.Dequeue();
+        if (reg == null)
+          continue;
         foreach (RegisterForm rf in myMonitors)
         {
           rf.UpdateValue(reg);
