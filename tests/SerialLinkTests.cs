@@ -44,6 +44,27 @@ namespace scr1000_gui.Tests
         }
 
         [Fact]
+        public void StartWithAnUnusableSavedBaudRateEndsAfterItsMessage()
+        {
+            int baud = Properties.Settings.Default.serDevBaud;
+            Properties.Settings.Default.serDevBaud = 0;
+            clsGlobal.g_MainForm = null;
+            // Presses OK on the error box that the start shows.
+            Timer closer = new Timer { Interval = 100 };
+            closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) f.DialogResult = DialogResult.OK; };
+            closer.Start();
+            try
+            {
+                typeof(clsMain).GetMethod("Main", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
+            }
+            finally
+            {
+                closer.Stop();
+                Properties.Settings.Default.serDevBaud = baud;
+            }
+        }
+
+        [Fact]
         public void DeviceExceptionReplyCarriesItsCode()
         {
             ModbusSerialDriver port = new ModbusSerialDriver();

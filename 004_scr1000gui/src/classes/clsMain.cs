@@ -67,8 +67,9 @@ namespace scr1000_gui.classes
                 // Display to the user
                 MessageBox.Show(strMsg, "Lorrario Corp", MessageBoxButtons.OK, MessageBoxIcon.Error);
 
-                // exit the gui
-                clsGlobal.g_MainForm.Close();
+                // exit the gui (there is none when its constructor threw)
+                if (clsGlobal.g_MainForm != null)
+                    clsGlobal.g_MainForm.Close();
 
             }
         }
