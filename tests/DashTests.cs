@@ -45,6 +45,12 @@ namespace scr1000_gui.Tests
                     state.Value == "Enum Val 0", 10000));
                 Assert.Equal(50, bar.Value);   // 250 of 500
 
+                // A fault on a second register is polled as well.
+                Send(main, new Register(Register.ModifierType.WRITE, 1, 0x4004, 1));
+                dash.AddFault(0, "Second register", new Register(Register.ModifierType.READ, 0x0A, 0x4004, 1, Register.DataSize.SIZE_16_BITS));
+                UCDashFault second = ((GroupBox)ProgramFixture.Field(dash, "gbFaults")).Controls.OfType<UCDashFault>().Last();
+                Assert.True(ProgramFixture.Pump(() => second.Status == UCDashFault.FaultType.FAULT));
+
                 // Two decimal places from the monitor's menu.
                 ProgramFixture.Call(volts, "cxAdjDec_Click", new ToolStripMenuItem("2"), EventArgs.Empty);
                 Assert.Equal("250.00", volts.Value);

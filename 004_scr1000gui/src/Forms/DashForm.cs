@@ -583,12 +583,12 @@ namespace scr1000_gui.Forms
                 TimeSpan currPeriod;
                 faultPeriod = new TimeSpan(0,0,0,0, 1000);
                 System.DateTime currTime;
-                // A single timestamp paces every fault register and is reset as soon as one
-                // request is sent.
+                // A single timestamp paces the fault registers. It is read once before the loop,
+                // so every fault register is requested once a second.
+                currTime = this.myLastFaultUpdate;
+                currPeriod = DateTime.Now.Subtract(currTime);
                 foreach (Register tmp in this.myFaultRegs)
                 {
-                    currTime = this.myLastFaultUpdate;
-                    currPeriod = DateTime.Now.Subtract(currTime);
                     if (currPeriod.Ticks >= faultPeriod.Ticks &&
                         this.myRequestDelegate != null)
                     {
