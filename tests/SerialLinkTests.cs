@@ -135,6 +135,24 @@ namespace scr1000_gui.Tests
                 Assert.False(monitor.Visible);
                 ProgramFixture.Call(main, "mnuViewRxRegsDev_Click", item, EventArgs.Empty);
                 Assert.True(monitor.Visible);
+
+                // A right click on a row header selects that row.
+                grid.ClearSelection();
+                System.Drawing.Rectangle header = grid.GetRowDisplayRectangle(row.Index, false);
+                ProgramFixture.Call(monitor, "dgvParms_MouseUp", grid, new MouseEventArgs(MouseButtons.Right, 1, 5, header.Y + header.Height / 2, 0));
+                Assert.True(row.Selected);
+
+                // Stop, Start and Stop again while the first Stop still waits for a value to be shown.
+                Timer update = (Timer)ProgramFixture.Field(monitor, "tmrUpdate");
+                monitor.UpdateValue(new Register(Register.ModifierType.READ, 1, 4080));
+                monitor.Stop();
+                monitor.Start();
+                monitor.Stop();
+                Assert.True(ProgramFixture.Pump(() => !update.Enabled));
+
+                // The factory keeps one window for each direction.
+                Assert.Equal(RegisterForm.RegisterDirection.TX_COMMANDS, RegisterForm.GetChildInstance(main, RegisterForm.RegisterDirection.TX_COMMANDS).FormType);
+                Assert.Equal(RegisterForm.RegisterDirection.RX_MONITOR, RegisterForm.GetChildInstance(main, RegisterForm.RegisterDirection.RX_MONITOR).FormType);
             }
             finally
             {
@@ -154,7 +172,19 @@ namespace scr1000_gui.Tests
                 ProgramFixture.Call(command, "bAdd_Click", command, EventArgs.Empty);
                 DataGridView grid = (DataGridView)ProgramFixture.Field(command, "dgvParms");
                 DataGridViewColumn raw = (DataGridViewColumn)ProgramFixture.Field(command, "colRawValue");
-                grid.Rows[grid.Rows.Count - 1].Cells[raw.Index].Value = "77";
+                DataGridViewRow row = grid.Rows[grid.Rows.Count - 1];
+
+                // Edits that divide by a raw value or scaling of 0: an unreadable scaling becomes
+                // 1, and with scaling 0 a value is restored from the raw value.
+                DataGridViewColumn scaling = (DataGridViewColumn)ProgramFixture.Field(command, "colScaling");
+                DataGridViewColumn value = (DataGridViewColumn)ProgramFixture.Field(command, "colValue");
+                foreach (var edit in new[] { Tuple.Create(scaling, "x", "1"), Tuple.Create(scaling, "0", "0"), Tuple.Create(value, "5", "0"), Tuple.Create(raw, "x", "0") })
+                {
+                    row.Cells[edit.Item1.Index].Value = edit.Item2;
+                    ProgramFixture.Call(command, "dgvParms_CellEndEdit", grid, new DataGridViewCellEventArgs(edit.Item1.Index, row.Index));
+                    Assert.Equal(edit.Item3, row.Cells[edit.Item1.Index].Value.ToString());
+                }
+                row.Cells[raw.Index].Value = "77";
 
                 // Replies reach every window, so the device is read back only after the row's rate.
                 ProgramFixture.Pump(() => false, 1500);

@@ -29,9 +29,9 @@ namespace scr1000_gui.Forms
         /// </summary>
         int minUpdateTime = 5;
         /// <summary>
-        /// Shared instance handed out by GetChildInstance.
+        /// Shared instances handed out by GetChildInstance, one for each RegisterDirection.
         /// </summary>
-        private static RegisterForm m_MonitorForm = null;
+        private static RegisterForm[] m_MonitorForm = new RegisterForm[2];
         private RegisterDirection myFormType;
         /// <summary>
         /// This delegate hides System.EventHandler inside the class and returns bool. The designer
@@ -445,16 +445,16 @@ namespace scr1000_gui.Forms
         //***********************************//
         public static RegisterForm GetChildInstance(Form owner, RegisterDirection type)
         {
-            // Only one RegisterForm exists at a time, shared by both directions. While it is
-            // alive, the type argument is ignored and the existing form is returned.
-            if (m_MonitorForm == null || m_MonitorForm.IsDisposed )
+            // One RegisterForm exists for each direction. While it is alive, the existing form of
+            // that direction is returned.
+            if (m_MonitorForm[(int)type] == null || m_MonitorForm[(int)type].IsDisposed )
             {
-                m_MonitorForm = new RegisterForm(type);
+                m_MonitorForm[(int)type] = new RegisterForm(type);
             }
             // The parent is reassigned on every call, also for a reused instance.
-            m_MonitorForm.MdiParent = owner;
+            m_MonitorForm[(int)type].MdiParent = owner;
 
-            return m_MonitorForm;
+            return m_MonitorForm[(int)type];
         }
         //***********************************//
         protected override void OnClosing(CancelEventArgs e)
@@ -659,11 +659,13 @@ namespace scr1000_gui.Forms
             else if (e.ColumnIndex == this.colScaling.Index)
             {
                 // A scaling that does not parse is rebuilt from the other two columns: value 50
-                // with raw 100 gives 0.5. A valid scaling recomputes the value instead: scaling
-                // 0.5 with raw 200 gives 100.
+                // with raw 100 gives 0.5; with raw 0 it becomes 1, as in the Scaling box. A valid
+                // scaling recomputes the value instead: scaling 0.5 with raw 200 gives 100.
                 if (!decimal.TryParse(dgvParms[e.ColumnIndex, e.RowIndex].Value.ToString(), out holdD))
                 {
-                    holdD = decimal.Parse(dgvParms[colValue.Index, e.RowIndex].Value.ToString()) / decimal.Parse(dgvParms[colRawValue.Index, e.RowIndex].Value.ToString());
+                    holdD = 1;
+                    if (decimal.Parse(dgvParms[colRawValue.Index, e.RowIndex].Value.ToString()) != 0)
+                        holdD = decimal.Parse(dgvParms[colValue.Index, e.RowIndex].Value.ToString()) / decimal.Parse(dgvParms[colRawValue.Index, e.RowIndex].Value.ToString());
                 }
                 else
                 {
@@ -675,13 +677,14 @@ namespace scr1000_gui.Forms
             else if (e.ColumnIndex == this.colRawValue.Index)
             {
                 // A raw entry that is not a whole number is restored from value / scaling, cut
-                // toward zero by the int cast: value 10 with scaling 3 gives 3. A valid raw entry
-                // recomputes value = raw × scaling.
+                // toward zero by the int cast: value 10 with scaling 3 gives 3; with scaling 0 the
+                // value itself is taken. A valid raw entry recomputes value = raw × scaling.
                 holdScale = decimal.Parse(dgvParms[colScaling.Index, e.RowIndex].Value.ToString());
                 if (!int.TryParse(dgvParms[e.ColumnIndex, e.RowIndex].Value.ToString(), out holdI))
                 {
                     holdD = decimal.Parse(dgvParms[colValue.Index, e.RowIndex].Value.ToString());
-                    holdD /= holdScale;
+                    if (holdScale != 0)
+                        holdD /= holdScale;
                     dgvParms[e.ColumnIndex, e.RowIndex].Value = ((int)holdD).ToString();
                 }
                 else
@@ -692,11 +695,11 @@ namespace scr1000_gui.Forms
             }
             else if (e.ColumnIndex == this.colValue.Index)
             {
-                // A value that does not parse is restored from raw × scaling. A valid value sets
-                // raw = value / scaling, truncated: value 7.9 with scaling 1 gives raw 7, while
-                // the value cell keeps 7.9.
+                // A value that does not parse, or any value while scaling is 0, is restored from
+                // raw × scaling. A valid value sets raw = value / scaling, truncated: value 7.9
+                // with scaling 1 gives raw 7, while the value cell keeps 7.9.
                 holdScale = decimal.Parse(dgvParms[colScaling.Index, e.RowIndex].Value.ToString());
-                if (!decimal.TryParse(dgvParms[e.ColumnIndex, e.RowIndex].Value.ToString(), out holdD))
+                if (holdScale == 0 || !decimal.TryParse(dgvParms[e.ColumnIndex, e.RowIndex].Value.ToString(), out holdD))
                 {
                     holdD = decimal.Parse(dgvParms[colRawValue.Index, e.RowIndex].Value.ToString());
                     holdD *= holdScale;
@@ -762,7 +765,7 @@ namespace scr1000_gui.Forms
                     this.dgvParms.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
                     if (this.dgvParms.SelectedCells.Count == 0)
                     {
-                        this.dgvParms[hitTest.ColumnIndex, hitTest.RowIndex].Selected = true;
+                        this.dgvParms.Rows[hitTest.RowIndex].Selected = true;
                     }
                     else
                     {
@@ -961,8 +964,10 @@ namespace scr1000_gui.Forms
                 this.isEnabled = false;
                 this.tmrRequest.Stop();
                 // Requests stop at once, but tmrUpdate keeps running until bgStop sees the queue
-                // empty and its completion handler stops it.
-                this.bgStop.RunWorkerAsync();
+                // empty and its completion handler stops it. A worker still busy from an earlier
+                // Stop does that for this one too.
+                if (!this.bgStop.IsBusy)
+                    this.bgStop.RunWorkerAsync();
             }
             else
             {
