@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using scr1000_gui.classes;
 using Xunit;
@@ -28,9 +29,25 @@ namespace scr1000_gui.Tests
                 new Register(Register.ModifierType.WRITE, 2, 0x1000, -1234, 1m, Register.DataSize.SIZE_32_BITS),
                 new Register(Register.ModifierType.WRITE, 2, 0x1002, 70000, 1m, Register.DataSize.SIZE_32_BITS) };
 
-            Assert.True(RegFileReader.Save(file, binary, regs));
+            // Saved where the decimal separator is a comma, loaded where it is a point, while
+            // another program has the file open for reading.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.True(RegFileReader.Save(file, binary, regs));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             List<Register> loaded = null;
-            Assert.True(RegFileReader.Load(file, binary, ref loaded));
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.True(RegFileReader.Load(file, binary, ref loaded));
+            }
+            // A folder that is not there is a failed save.
+            Assert.False(RegFileReader.Save(Path.Combine(file + ".missing", "list"), binary, regs));
 
             Assert.Equal(regs.Count, loaded.Count);
             for (int i = 0; i < regs.Count; i++)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 
@@ -145,7 +146,7 @@ namespace scr1000_gui.classes
                         if (node.LocalName == "DEFAULT_VALUE")
                             defaultValue= int.Parse(node.InnerText);
                         if (node.LocalName == "SCALING")
-                            scaling = decimal.Parse(node.InnerText);
+                            scaling = decimal.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         if (node.LocalName == "TARGET_ID")
                             targetDevice = byte.Parse(node.InnerText);
                     }
@@ -176,7 +177,7 @@ namespace scr1000_gui.classes
 
                 // Open the data file and make sure it exists
 
-                myStream = File.Open(fileName, FileMode.Open);
+                myStream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 // Create the formatter that performs the deserialization
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
@@ -222,15 +223,14 @@ namespace scr1000_gui.classes
                 return false;
             }
 
-            // Created outside the try, so a bad path throws to the caller instead of returning
-            // false.
-            xmlFile = new XmlTextWriter(fileName, null);
-            xmlFile.Formatting = Formatting.Indented;
-
             // Open the data file, to read in the register data
 
             try
             {
+                // Created inside the try, so a bad path returns false.
+                xmlFile = new XmlTextWriter(fileName, null);
+                xmlFile.Formatting = Formatting.Indented;
+
                 xmlFile.WriteStartDocument();
 
                 // The timestamp is the DateTime.ToBinary value, not readable text; the loader
@@ -252,7 +252,8 @@ namespace scr1000_gui.classes
                     // DataValue is stored under DEFAULT_VALUE, which LoadXML reads back as the
                     // register's default value.
                     xmlFile.WriteElementString("DEFAULT_VALUE", reg.DataValue.ToString());
-                    xmlFile.WriteElementString("SCALING", reg.Scaling.ToString());
+                    // Written and read with a point as decimal separator, whatever the locale.
+                    xmlFile.WriteElementString("SCALING", reg.Scaling.ToString(CultureInfo.InvariantCulture));
                     xmlFile.WriteEndElement();
                 }
 
@@ -264,17 +265,15 @@ namespace scr1000_gui.classes
             }
             catch (Exception)
             {
-                // Close the data file.
-                if (xmlFile != null)
-                {
-                    xmlFile.WriteEndDocument();
-                }
                 ret = false;
             }
 
-            // all done... close the file
-            xmlFile.Flush();
-            xmlFile.Close();
+            // all done... close the file. Close also ends what a failed write left open, and
+            // flushes.
+            if (xmlFile != null)
+            {
+                xmlFile.Close();
+            }
 
             return ret;
         }
@@ -282,6 +281,7 @@ namespace scr1000_gui.classes
         private static bool SaveSerialized( List<Register> regs, string fileName)
         {
             bool ret = true;
+            Stream myStream = null;
 
             // No nothing to do - aggghh...
             if( regs == null )
@@ -293,9 +293,7 @@ namespace scr1000_gui.classes
 
             try
             {
-                // The stream is only closed on success; if Serialize throws, the file handle stays
-                // open until it is collected.
-                Stream myStream = File.Open(fileName, FileMode.Create);
+                myStream = File.Open(fileName, FileMode.Create);
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
                 SerializedRegisterList bList = new SerializedRegisterList();
 
@@ -309,6 +307,12 @@ namespace scr1000_gui.classes
             catch(Exception)
             {
                 ret = false;
+
+                // Close the data file that we opened.
+                if (myStream != null)
+                {
+                    myStream.Close();
+                }
             }
 
             return ret;
