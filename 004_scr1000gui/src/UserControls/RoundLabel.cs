@@ -28,6 +28,8 @@ namespace scr1000_gui.UserControls
             LinearGradientBrush LinearGradientBrush = new LinearGradientBrush(Rectangle, myBackColor, myBackColor, LinearGradientMode.Horizontal);
 
             e.Graphics.FillPath(LinearGradientBrush, GraphicsPath);
+            LinearGradientBrush.Dispose();
+            GraphicsPath.Dispose();
             Rectangle.Inflate(-10, 0);
             // The stored colour is painted by the path above; the base background stays
             // transparent so the corners outside the ends show through.

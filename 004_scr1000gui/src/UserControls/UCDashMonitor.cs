@@ -45,7 +45,7 @@ namespace scr1000_gui.UserControls
             myTime = DateTime.Now;
 
             //Setup Right Click Menus
-            cxAdjust = new ContextMenuStrip();
+            cxAdjust = new ContextMenuStrip(this.components);
 
             ToolStripMenuItem item = new ToolStripMenuItem();
             item.Text = "Decimal Places";
@@ -249,15 +249,10 @@ namespace scr1000_gui.UserControls
 
                 DialogResult newData = InputBox.Show("Edit Monitor", "Enter decimal places", DecimalPlaces.ToString(), out newSizef);
 
+                // Cancelling the dialog keeps the old setting.
                 if (newData == DialogResult.OK)
                 {
                     DecimalPlaces = (uint)newSizef;
-                }
-                else
-                {
-                    // Cancelling the dialog resets the places to 0 rather than keeping the old
-                    // setting.
-                    DecimalPlaces = 0;
                 }
             }
 
