@@ -471,7 +471,8 @@ namespace scr1000_gui.Forms
             myTargetId = targetId;
             // The queue is cleared before the timer starts, so replies left from an earlier run
             // are dropped.
-            myUpQueue.Clear();
+            lock (myUpQueue)
+                myUpQueue.Clear();
             tmrUpdate.Start();
             isEnabled = true;
             return true;
@@ -491,7 +492,9 @@ namespace scr1000_gui.Forms
             if (this.isEnabled)
             {
                 // Replies that arrive while stopped are refused with false rather than queued.
-                myUpQueue.Enqueue(reg);
+                // They come from MainForm's handler thread, so the queue is changed under its lock.
+                lock (myUpQueue)
+                    myUpQueue.Enqueue(reg);
             }
             else
             {
@@ -563,7 +566,9 @@ namespace scr1000_gui.Forms
             // UpdateValue.
             while (myUpQueue.Count > 0)
             {
-                Register tmpReg = myUpQueue.Dequeue();
+                Register tmpReg;
+                lock (myUpQueue)
+                    tmpReg = myUpQueue.Dequeue();
                 // Replies are matched as fault first, then monitor, then command. A register whose
                 // Address and Target match a fault control never reaches a monitor or command with
                 // the same pair.

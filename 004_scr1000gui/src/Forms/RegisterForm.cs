@@ -40,7 +40,8 @@ namespace scr1000_gui.Forms
         public delegate bool EventHandler(object sender, EventArgs e);
         /// <summary>
         /// Filled by UpdateValue and emptied on tmrUpdate ticks, so received registers reach the
-        /// grid on the UI thread.
+        /// grid on the UI thread. UpdateValue runs on MainForm's handler thread, so the queue is
+        /// changed only under its lock.
         /// </summary>
         private Queue<Register> toBeUpdated;
         /// <summary>
@@ -802,7 +803,10 @@ namespace scr1000_gui.Forms
             {
                 // Drain the queue first so rows that just got data have their Rx time and error
                 // text refreshed before the staleness check below.
-                this.UpdateDgv(this.toBeUpdated.Dequeue());
+                Register reg;
+                lock (this.toBeUpdated)
+                    reg = this.toBeUpdated.Dequeue();
+                this.UpdateDgv(reg);
             }
             
             // Staleness is tracked only for monitored rows; command rows never get an Out of Date
@@ -918,7 +922,8 @@ namespace scr1000_gui.Forms
                 // window is dropped and reported as false.
                 if (this.isEnabled)
                 {
-                    this.toBeUpdated.Enqueue(newVal);
+                    lock (this.toBeUpdated)
+                        this.toBeUpdated.Enqueue(newVal);
                 }
                 else
                 {
@@ -940,7 +945,8 @@ namespace scr1000_gui.Forms
         {
             // Leftover queued values from an earlier run are dropped.
             this.isEnabled = true;
-            this.toBeUpdated.Clear();
+            lock (this.toBeUpdated)
+                this.toBeUpdated.Clear();
             foreach (DataGridViewRow row in this.dgvParms.Rows)
             {
                 // Resetting the Tx times makes each enabled row wait one full rate after Start
