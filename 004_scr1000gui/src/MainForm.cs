@@ -331,7 +331,8 @@ namespace scr1000_gui
 
       rf.MdiParent = this;
       rf.Show();
-      myMonitors.Add(rf);
+      lock (myMonitors)
+        myMonitors.Add(rf);
 
       if (mnuViewRxRegs.DropDownItems.Count == 2)
       {
@@ -387,7 +388,8 @@ namespace scr1000_gui
         return;
 
       RegisterForm rf = myMonitors.Find(f => f.Text == result);
-      myMonitors.Remove(rf);
+      lock (myMonitors)
+        myMonitors.Remove(rf);
       rf.Dispose();
       menu.DropDownItems.RemoveAt(names.IndexOf(result) + menu.DropDownItems.Count - names.Count);
     }
@@ -423,7 +425,8 @@ namespace scr1000_gui
 
       rf.MdiParent = this;
       rf.Show();
-      myMonitors.Add(rf);
+      lock (myMonitors)
+        myMonitors.Add(rf);
 
       if (mnuViewTxRegs.DropDownItems.Count == 2)
       {
@@ -911,10 +914,12 @@ namespace scr1000_gui
             reg = myComms.rxQueue.Dequeue();
         if (reg == null)
           continue;
-        foreach (RegisterForm rf in myMonitors)
-        {
-          rf.UpdateValue(reg);
-        }
+        // The UI thread adds and removes windows meanwhile, so the list is read under its lock.
+        lock (myMonitors)
+          foreach (RegisterForm rf in myMonitors)
+          {
+            rf.UpdateValue(reg);
+          }
         if (myDash != null)
         {
           myDash.UpdateValue(reg);
