@@ -88,6 +88,13 @@ namespace scr1000_gui.Tests
             Assert.Equal(scripts, again.TestScripts.Select(t => Path.GetFullPath(t.FilePath)));
             Assert.Equal(new[] { dir }, again.Paths);
             Assert.Equal("DMM-1", again.Equipment[0].PartNumber);
+
+            // A bad line is reported with its line number, blank lines counted.
+            string logged = null;
+            CommonForms.LogRequestor log = new CommonForms.LogRequestor();
+            log.WriteEvent += (sender, e) => logged = ((CommonForms.DebugLog.LogMsg)sender).Message;
+            Assert.Throws<Exception>(() => new DutReader(Write("bad.dut", "DUT,Bad", "", "BOGUS,1"), log));
+            Assert.EndsWith("Line 3", logged);
         }
 
         [Fact]

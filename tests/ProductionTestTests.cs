@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -29,21 +30,43 @@ namespace scr1000_gui.Tests
                 "CHECK,1,122,1,5,9",
                 "REPORT,1,122,1.2,Out of range,V");
             string dutFile = Write("board.dut", "DUT," + dutName, "PROCEDURE,TP-1", "EQUIP,DMM-1,123", "PATH," + dir, "FILE,Range check,range.test");
+            string otherFile = Write("other.dut", "DUT,Other " + dutName, "PROCEDURE,TP-1");
 
             MainForm main = ProgramFixture.Start(false);
-            // Answers every dialog the run opens (equipment serials, messages) with Cancel.
+            // Answers every dialog the run opens (equipment serials, messages) with Cancel and
+            // keeps their titles.
+            List<string> titles = new List<string>();
             Timer closer = new Timer { Interval = 100 };
-            closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) f.DialogResult = DialogResult.Cancel; };
+            closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) { titles.Add(f.Text); f.DialogResult = DialogResult.Cancel; } };
             try
             {
                 ProgramFixture.Call(main, "mnuViewTest_Click", null, EventArgs.Empty);
                 TestForm tester = (TestForm)ProgramFixture.Field(ProgramFixture.Field(main, "myTester"), "tester");
                 tester.ReportDirectory = dir;
+                Assert.Equal(0, ProgramFixture.Call(tester, "DutAdd", otherFile));
+                ProgramFixture.Call(tester, "DutSave", otherFile);
                 Assert.Equal(0, ProgramFixture.Call(tester, "DutAdd", dutFile));
-                TreeNode node = ((TreeView)ProgramFixture.Field(tester, "tvTests")).Nodes.Cast<TreeNode>().Single(n => n.Text == dutName);
-                node.Checked = node.Nodes[0].Checked = true;
-                ProgramFixture.Call(tester, "DutLoadEquip", dutName);
+                TreeView tree = (TreeView)ProgramFixture.Field(tester, "tvTests");
+                TreeNode node = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == dutName);
+                Button start = (Button)ProgramFixture.Field(tester, "bTests");
+
+                // After Select None, checking the DUT checks its test and enables Start again.
+                ProgramFixture.Call(tester, "mnuSetTestsNon_Click", null, EventArgs.Empty);
+                node.Checked = true;
+                ProgramFixture.Call(tester, "tvTests_NodeMouseClick", null, new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, node.Bounds.X + 1, node.Bounds.Y + 1));
+                Assert.True(node.Nodes[0].Checked);
+                Assert.True(start.Enabled);
+
+                // Removing the DUT listed above it keeps the serial going to the chosen DUT.
+                tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Other " + dutName);
+                ProgramFixture.Call(tester, "cxRemove_Click", null, EventArgs.Empty);
                 ((TextBox)ProgramFixture.Field(tester, "txtSn")).Text = serial;
+
+                // A cleared loop count takes the count typed next.
+                TextBox loops = (TextBox)ProgramFixture.Field(tester, "txtLoops");
+                loops.Text = "";
+                loops.SelectedText = "1";
+                Assert.Equal("1", loops.Text);
                 closer.Start();
 
                 // Without a user name the run is refused and nothing is written.
@@ -64,6 +87,19 @@ namespace scr1000_gui.Tests
                 Assert.Equal(new[] { "1.1", "In range", "V", "40 - 60", "50", "PASSED" }, text.Skip(text.IndexOf("1.1")).Take(6));
                 Assert.Equal(new[] { "1.2", "Out of range", "V", "5 - 9", "3", "FAILED" }, text.Skip(text.IndexOf("1.2")).Take(6));
                 Assert.Contains("DMM-1", text);
+
+                // Run from the menu of the test node, with the report folder gone and Select None
+                // picked during the run: the run ends without a report, and not with the old one.
+                tester.ReportDirectory = Path.Combine(dir, "gone", "reports");
+                tree.SelectedNode = node.Nodes[0];
+                titles.Clear();
+                ProgramFixture.Call(tester, "cxRun_Click", null, EventArgs.Empty);
+                Assert.True(tester.InProgress);
+                ProgramFixture.Call(tester, "mnuSetTestsNon_Click", null, EventArgs.Empty);
+                Assert.True(ProgramFixture.Pump(() => !tester.InProgress, 20000));
+                Assert.Contains("Report Error", titles);
+                Assert.DoesNotContain("Test Failed", titles);
+                Assert.Equal(Color.Red, node.BackColor);
             }
             finally
             {

@@ -182,7 +182,10 @@ namespace ProductionTest
                         // Split always returns at least one element, so the length of the raw line
                         // is what actually detects an empty line.
                         if ((split.Length == 0) || (line.Length == 0))
+                        {
+                            cnt++;
                             continue;       //empty line skip...
+                        }
 
                         //add the file name to file tests so we can use it as a relative path
                         if (split[0].ToLower().Trim() == OperatorTypes.FILE.ToDescription().ToLower().Trim()) 
@@ -204,9 +207,8 @@ namespace ProductionTest
                             ans = ans.Trim() + " Line " + cnt.ToString();
                             break;
                         }
-                        // The counter is only advanced after a line parses, and empty lines skip
-                        // past it, so the line number in an error message counts the lines before
-                        // it that were not empty.
+                        // The counter is advanced after each line that parses and each empty line,
+                        // so the line number in an error message is the line's number in the file.
                         cnt++;
                     }
                 }
@@ -296,8 +298,9 @@ namespace ProductionTest
                 if (File.Exists(myFileName) && (File.GetAttributes(myFileName) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                     return result;
 
-                //open the file
-                StreamWriter writer = new StreamWriter(myFileName);
+                // The lines are built in memory and written at the end, so a failure on the way
+                // leaves the file as it was and holds no file open.
+                StringWriter writer = new StringWriter();
 
                 //write the name and test stand...
                 writer.WriteLine(OperatorTypes.TARGET_NAME.ToDescription() + "," + myDutName);
@@ -339,9 +342,15 @@ namespace ProductionTest
                             //same directory
                             path = relRoot + Path.DirectorySeparatorChar + Path.GetFileName(testPath);
                         }
+                        else if (String.Compare(Path.GetPathRoot(dutRoot), Path.GetPathRoot(testPath), true) != 0)
+                        {
+                            // On another drive there is no relative path, so the full path is kept.
+                            path = testPath;
+                        }
                         else
                         {
-                            dutRoot = Path.GetDirectoryName(dutRoot);               //project leve;
+                            // A root folder is trimmed here as in the loop, so the walk stops at it.
+                            dutRoot = Path.GetDirectoryName(dutRoot).TrimEnd(Path.DirectorySeparatorChar);   //project leve;
                             // Walk up from the definition file's folder, adding one "\.." per
                             // level, until the test path lies under it. For example,
                             // C:\a\b\dut.csv and C:\a\c\t.txt give ".\..", then a root of C:\a.
@@ -362,13 +371,12 @@ namespace ProductionTest
                         }
                     }
                     // Each test line is written as the keyword, the test name, then the path,
-                    // which is relative when the path was rooted.
+                    // which is relative when the path was rooted on the definition file's drive.
                     writer.WriteLine(OperatorTypes.FILE.ToDescription()
                         + "," + file.Name + "," + path);
                 }
 
-                writer.Flush();
-                writer.Close();
+                File.WriteAllText(myFileName, writer.ToString());
 
             }
             catch (Exception e)

@@ -736,9 +736,9 @@ namespace ProductionTest
         }
 
         /// <summary>
-        /// Ends a run. Each checked DUT node is painted red if any of its test nodes is red,
-        /// otherwise green. The colour of the last checked DUT decides whether the final report is
-        /// closed as failed.
+        /// Ends a run. Each DUT node with a script in the run is painted red if any of its test
+        /// nodes is red, otherwise green. The colour of the last such DUT decides whether the final
+        /// report is closed as failed. Check marks changed during the run do not count.
         /// </summary>
         private void TestsDone()
         {
@@ -751,7 +751,7 @@ namespace ProductionTest
             int lastNodeIdx = -1;
             for (int i = 0; i < tvTests.Nodes.Count; i++)
             {
-                if (tvTests.Nodes[i].Checked)
+                if (testScripts.Any(t => t.TargetName == tvTests.Nodes[i].Text))
                 {
                     lastNodeIdx = i;
                     Color col = Color.LightGreen;
@@ -858,6 +858,10 @@ namespace ProductionTest
                     }
                     DutLoadEquip(tvTests.SelectedNode.Parent.Text);
                 }
+
+                // Checking a node enables Start again after Select None disabled it.
+                if (tvTests.SelectedNode.Checked)
+                    bTests.Enabled = true;
             }
         }
 
@@ -904,6 +908,8 @@ namespace ProductionTest
             }
             else
             {
+                // TestsStart runs only the tests of checked DUTs.
+                tvTests.SelectedNode.Parent.Checked = true;
                 string log = tvTests.SelectedNode.Parent.Text + "\\" + tvTests.SelectedNode.Text;
                 myLog.Write(new LogMsg(DebugLogLevel.LOGGER_INFORM, "Run Selected Test: " + log));
             }
@@ -1135,14 +1141,20 @@ namespace ProductionTest
                         if (myDuts[i].FileName == Properties.Settings.Default.testPaths[j])
                         {
                             Properties.Settings.Default.testPaths.RemoveAt(j);
-                            if (i == selectedDut)
-                            {
-                                lbEquip.Items.Clear();
-                                txtSn.Clear();
-                                selectedDut = -1;
-                            }
                             break;
                         }
+                    }
+
+                    // A DUT listed above the one shown moves the shown one up by one.
+                    if (i == selectedDut)
+                    {
+                        lbEquip.Items.Clear();
+                        txtSn.Clear();
+                        selectedDut = -1;
+                    }
+                    else if (i < selectedDut)
+                    {
+                        selectedDut--;
                     }
 
                     myDuts.RemoveAt(i);
@@ -1339,7 +1351,8 @@ namespace ProductionTest
             while (myReportData.Count > 0)
             {
                 TestOperator tmp = myReportData.Dequeue();
-                if (tmp.OpType == OperatorTypes.REPORT_ITEM)
+                // With no open report (ReportOpen failed) the items are dropped.
+                if (tmp.OpType == OperatorTypes.REPORT_ITEM && myReport != null)
                 {
                     myReport.WriteResult((TestOpReportItem)tmp);
                 }
@@ -1401,6 +1414,8 @@ namespace ProductionTest
                         }
                     }
                 }
+                // Closed, so a later ReportOpen that fails leaves no report rather than this one.
+                myReport = null;
             }
 
             reportInProgress = false;
@@ -1878,7 +1893,8 @@ namespace ProductionTest
 
         /// <summary>
         /// Non-numeric input or values of 0 or less become 1, for example "abc" and "-5" both give
-        /// "1". Writing the same text back does not raise TextChanged again.
+        /// "1". An empty box counts as 1 but stays empty, so a count can be typed into it. Writing
+        /// the same text back does not raise TextChanged again.
         /// </summary>
         private void txtLoops_TextChanged(object sender, EventArgs e)
         {
@@ -1893,7 +1909,8 @@ namespace ProductionTest
                 loops = 1;
             }
 
-            txtLoops.Text = loops.ToString();
+            if (txtLoops.Text.Trim().Length > 0)
+                txtLoops.Text = loops.ToString();
             testLoopCounts = loops;
         }
 
