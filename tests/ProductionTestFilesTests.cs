@@ -59,6 +59,12 @@ namespace scr1000_gui.Tests
             Assert.Equal(TestReader.Errors.FILE_READ, reader.LoadTest());
             Assert.EndsWith("Line 3", logged);
             Assert.Null(reader.TestName);
+
+            // The file can be written again after the load; a PRINT of only quotes has no message.
+            reader = new TestReader(Write("bad.test", "NAME,Bad", "PRINT,\"\""), null);
+            reader.LogHandler += (sender, e) => logged = ((CommonForms.DebugLog.LogMsg)sender).Message;
+            Assert.Equal(TestReader.Errors.FILE_READ, reader.LoadTest());
+            Assert.EndsWith("Line 2", logged);
         }
 
         [Fact]
@@ -108,12 +114,18 @@ namespace scr1000_gui.Tests
             item.MaxValue = 20;
             item.ActualValue = 25;
             report.WriteResult(item);
-            report.CloseReport();
+            report.WriteLine("Checked by Tester");
+            Assert.Equal(0, report.CloseReport());
 
             List<string> text = PdfStrings(pdf);
             Assert.Contains("DMM-1", text);
             Assert.Contains("Voltage", text);
             Assert.Contains("FAILED", text);
+            // A line keeps the report's 10 pt font after the header.
+            Assert.Matches(@" 10 Tf\s*\(Checked by Tester\)", Encoding.ASCII.GetString(new iTextSharp.text.pdf.PdfReader(pdf).GetPageContent(1)));
+
+            // A report that cannot be written out (a full disk) is not reported as closed.
+            Assert.Equal(1, new ReportWriter("/dev/full", "Report", data).CloseReport());
         }
     }
 

@@ -27,11 +27,19 @@ namespace scr1000_gui.Tests
                 "CHECK,1,121,1,40,60",
                 "REPORT,1,121,1.1,In range,V",
                 "CHECK,1,122,1,5,9",
-                "REPORT,1,122,1.2,Out of range,V");
-            string dutFile = Write("board.dut", "DUT," + dutName, "PROCEDURE,TP-1", "EQUIP,DMM-1,123", "PATH," + dir, "FILE,Range check,range.test");
+                "REPORT,1,122,1.2,Out of range,V",
+                // A wait repeated by a loop, a poll with no update period and an input the
+                // operator cancels all end.
+                "LOOP,3,1,0",
+                "WAIT,1",
+                "POLL,1,121,1,100,200,0,300",
+                "INPUT,1,123,1,0,10,Entry,Enter a value");
+            // A wait below zero throws inside the run, and that script is not passed.
+            Write("crash.test", "NAME,Crash", "WAIT,-2");
+            string dutFile = Write("board.dut", "DUT," + dutName, "PROCEDURE,TP-1", "EQUIP,DMM-1,123", "PATH," + dir, "FILE,Range check,range.test", "FILE,Crash,crash.test");
 
             MainForm main = ProgramFixture.Start(false);
-            // Answers every dialog the run opens (equipment serials, messages) with Cancel.
+            // Answers every dialog the run opens (equipment serials, messages, the input) with Cancel.
             Timer closer = new Timer { Interval = 100 };
             closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) f.DialogResult = DialogResult.Cancel; };
             try
@@ -41,7 +49,7 @@ namespace scr1000_gui.Tests
                 tester.ReportDirectory = dir;
                 Assert.Equal(0, ProgramFixture.Call(tester, "DutAdd", dutFile));
                 TreeNode node = ((TreeView)ProgramFixture.Field(tester, "tvTests")).Nodes.Cast<TreeNode>().Single(n => n.Text == dutName);
-                node.Checked = node.Nodes[0].Checked = true;
+                node.Checked = node.Nodes[0].Checked = node.Nodes[1].Checked = true;
                 ProgramFixture.Call(tester, "DutLoadEquip", dutName);
                 ((TextBox)ProgramFixture.Field(tester, "txtSn")).Text = serial;
                 closer.Start();
@@ -55,6 +63,7 @@ namespace scr1000_gui.Tests
                 ProgramFixture.Call(tester, "mnuSetTestsRun_Click", null, EventArgs.Empty);
                 Assert.True(tester.InProgress);
                 Assert.True(ProgramFixture.Pump(() => !tester.InProgress, 20000));
+                Assert.Equal(System.Drawing.Color.Red, node.Nodes[1].BackColor);
 
                 // The report name is the serial and a time stamp, written into the report folder.
                 string pdf = Directory.GetFiles(dir, "*" + serial + "*.pdf").Concat(

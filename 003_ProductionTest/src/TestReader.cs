@@ -102,7 +102,9 @@ namespace ProductionTest
         {
             get
             {
-                if (myTargetName != null)
+                // Once a test has started, StartTest has read the file, so reading the name never
+                // reloads the queue under a running test.
+                if (myTargetName != null || myWorker != null)
                     return myTargetName;
                 else
                 {
@@ -118,7 +120,7 @@ namespace ProductionTest
         {
             get
             {
-                if (myTestName != null)
+                if (myTestName != null || myWorker != null)
                     return myTestName;
                 else
                 {
@@ -158,14 +160,14 @@ namespace ProductionTest
             get
             {
                 // Ticks of zero means the test was never started. A stop time of zero means it is
-                // still running, so now is stored as the stop time, and later reads measure from
-                // that moment.
+                // still running, so the duration is measured up to now.
+                DateTime stop = myStopTime;
                 if (myStartTime.Ticks == 0)
                     return 0;
                 else if (myStopTime.Ticks == 0)
-                    myStopTime = DateTime.Now;
+                    stop = DateTime.Now;
 
-                System.TimeSpan ts = myStopTime - myStartTime;
+                System.TimeSpan ts = stop - myStartTime;
 
                 // Guards against a clock moved backwards between start and stop.
                 if (ts.TotalMinutes < 0)
@@ -204,9 +206,10 @@ namespace ProductionTest
  
             myTest = new Queue<TestOperator>();
 
+            StreamReader sr = null;
             try
             {
-                StreamReader sr = new StreamReader(myFileName);
+                sr = new StreamReader(myFileName);
 
                 string[] fields;
                 string strLine;
@@ -323,6 +326,11 @@ namespace ProductionTest
             catch (System.Exception e)
             {
                 errMsg = "TestReader.Load:Read Exception:" + e.Message + " - Line " + line.ToString();
+            }
+            finally
+            {
+                if (sr != null)
+                    sr.Close();
             }
 
             if (errMsg != null)
@@ -666,6 +674,10 @@ namespace ProductionTest
             }
             else
                 myProgress = 100;
+
+            // An operator that threw ended the run early, so the test fails.
+            if (e.Error != null)
+                myDataStatus = TestStatusTypes.FAIL;
 
             myStopTime = System.DateTime.Now;
 

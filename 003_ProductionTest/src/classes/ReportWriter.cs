@@ -36,6 +36,7 @@ namespace ProductionTest.classes
         private iTextSharp.text.Font myFont;       //!< default font
         private PdfPTable myResults;            //!< the report table
         private string myFileName;              //!< the report name
+        private FileStream myStream;            //!< the report file
         private TestData myTestData;
 
         /// <summary>
@@ -85,13 +86,15 @@ namespace ProductionTest.classes
             // Stays null until the document opens without error, so FilePath reads null after a
             // failed open.
             myFileName = null;
+            myStream = null;
             try
             {
                 myDoc = new Document(PageSize.Letter);
                 myFont = new iTextSharp.text.Font(iTextSharp.text.Font.TIMES_ROMAN, 10);
 
                 // setup the event handlers
-                PdfWriter writer = PdfWriter.GetInstance(myDoc, new FileStream(fileName, FileMode.Create));
+                myStream = new FileStream(fileName, FileMode.Create);
+                PdfWriter writer = PdfWriter.GetInstance(myDoc, myStream);
                 HeaderEvent header = new HeaderEvent();
                 header.ProcedureNum = myTestData.procedureName;
                 header.TestData = myTestData;
@@ -120,6 +123,9 @@ namespace ProductionTest.classes
             }
             catch (System.Exception ex)
             {
+                // The file is released before the error goes on.
+                if (myStream != null)
+                    myStream.Close();
                 // Rewrapping keeps only the message; the original exception type and stack trace
                 // are lost.
                 throw new System.Exception("ReportWriter(): " + ex.Message);
@@ -153,14 +159,14 @@ namespace ProductionTest.classes
         /// <summary>
         /// closes the report document
         /// </summary>
-        /// <returns>always 0</returns>
+        /// <returns>0, or 1 when the table could not be added or the document not closed</returns>
         public int CloseReport()
         {
             int ret = 0;
             try
             {
                 // The document field is not cleared after closing, so a second call tries to add
-                // the table and close again; that failure is swallowed.
+                // the table and close again; that failure is caught and returns 1.
                 if (myDoc != null)
                 {
                     // The table is added to the document only here, so rows written by WriteResult
@@ -170,8 +176,12 @@ namespace ProductionTest.classes
                     myFileName = null;
                 }
             }
-            catch { } // best effort
-            // Errors are swallowed, so callers cannot detect a failed close from the return value.
+            catch
+            {
+                // The file is released even when its last bytes cannot be written.
+                ret = 1;
+                try { myStream.Close(); } catch { }
+            }
             return ret;
         }
 
@@ -396,7 +406,8 @@ namespace ProductionTest.classes
             /// </summary>
             public iTextSharp.text.Font Font
             {
-                set { myFont = value; }
+                // A copy, so the header's font sizes do not change the writer's default font.
+                set { myFont = new iTextSharp.text.Font(value); }
                 get { return myFont; }
             }
 
@@ -423,6 +434,7 @@ namespace ProductionTest.classes
                 System.Drawing.Image picture = Resources.logo_tagline;
                 MemoryStream png = new MemoryStream();
                 picture.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                picture.Dispose();
                 Image pdfImg = Image.GetInstance(png.ToArray());
                 // Scaled to 1% of its native size to fit the header cell.
                 pdfImg.ScalePercent(1F);

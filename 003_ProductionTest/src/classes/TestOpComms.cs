@@ -48,9 +48,11 @@ namespace ProductionTest.classes
             String errStr = null;
 
             int val;
-            // No length check is made; a line with only the keyword throws
-            // IndexOutOfRangeException.
-            if (int.TryParse(data[1].Trim(), out val))
+            if (data.Length < 2)
+            {
+                errStr = "LoadComms: insufficient data fields.";
+            }
+            else if (int.TryParse(data[1].Trim(), out val))
             {
                 // Any integer is cast, even one outside the defined CommsTypes values.
                 myCommType = (CommsTypes)val;

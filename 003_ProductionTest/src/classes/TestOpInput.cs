@@ -48,12 +48,14 @@ namespace ProductionTest.classes
             String input = null;
             
             // TryParse fails on null, so the dialog always shows at least once. It keeps
-            // reappearing until the entry parses as a float, and no other exit exists.
+            // reappearing until the entry parses as a float; Cancel or close leaves without a
+            // value, so a report of this register fails.
             while (!float.TryParse(input, out inValue))
             {
                 // "0.0" is the default text offered to the operator. The entry comes back through
                 // the ref argument.
-                InputBox.Show(myTitle, myMsg, "0.0", ref input);
+                if (InputBox.Show(myTitle, myMsg, "0.0", ref input) != DialogResult.OK)
+                    return;
             }
 
             // The parsed value is stored as entered; Scaling from Load is not applied in this

@@ -200,8 +200,9 @@ namespace ProductionTest.classes
             myMax = max;
             myMin = min;
             Scaling = scale;
-            // The sign of the update is ignored, so -500 means 500 ms.
-            myUpdate = Math.Abs(update);
+            // The sign of the update is ignored, so -500 means 500 ms, and 0 means 1 ms so the
+            // timer still runs down.
+            myUpdate = Math.Max(Math.Abs(update), 1);
             // Math.Abs throws OverflowException for int.MinValue.
             myTimer = myTimeout = Math.Abs(timeout);
             // Starting one below the minimum keeps IsValid false until a read replaces the value.

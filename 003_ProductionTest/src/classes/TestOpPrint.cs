@@ -66,9 +66,9 @@ namespace ProductionTest.classes
             // This strips the trailing ", " left by the loop.
             msg = msg.Trim().Trim(',');
 
-            // The check uses the raw second field; a line with only the keyword throws
-            // IndexOutOfRangeException instead of returning an error.
-            if (data[1].Length > 0)
+            // The check uses the cleaned message, so a field of only quotes or spaces, or a line
+            // with only the keyword, returns the error.
+            if (msg.Length > 0)
             {
                 myMsg = msg;
             }

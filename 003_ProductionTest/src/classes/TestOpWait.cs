@@ -53,9 +53,6 @@ namespace ProductionTest.classes
 
             DateTime stop = DateTime.Now;
             TimeSpan span = stop - start;
-            // Each run shortens the wait of this same instance by 1 ms. For example, 100 ms
-            // becomes 99 ms on the next run.
-            myData--;
         }
 
         /// <summary>
