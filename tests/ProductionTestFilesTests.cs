@@ -121,8 +121,10 @@ namespace scr1000_gui.Tests
             Assert.Contains("DMM-1", text);
             Assert.Contains("Voltage", text);
             Assert.Contains("FAILED", text);
-            // A line keeps the report's 10 pt font after the header.
-            Assert.Matches(@" 10 Tf\s*\(Checked by Tester\)", Encoding.ASCII.GetString(new iTextSharp.text.pdf.PdfReader(pdf).GetPageContent(1)));
+            // The title keeps 14 pt and a line the report's 10 pt font after the header.
+            string page = Encoding.ASCII.GetString(new iTextSharp.text.pdf.PdfReader(pdf).GetPageContent(1));
+            Assert.Matches(@" 14 Tf\s*\(FINAL TEST REPORT\)", page);
+            Assert.Matches(@" 10 Tf\s*\(Checked by Tester\)", page);
 
             // A report that cannot be written out (a full disk) is not reported as closed.
             Assert.Equal(1, new ReportWriter("/dev/full", "Report", data).CloseReport());

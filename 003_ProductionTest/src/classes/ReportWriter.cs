@@ -470,7 +470,8 @@ namespace ProductionTest.classes
                 // the title cell
                 myFont.Size = 14;
                 LogoCell = new PdfPCell(cell);
-                LogoCell.Phrase = new Phrase("FINAL TEST REPORT", myFont);
+                // A copy keeps 14 pt, as the font is set to 8 below before the table is drawn.
+                LogoCell.Phrase = new Phrase("FINAL TEST REPORT", new iTextSharp.text.Font(myFont));
                 LogoCell.Rowspan = 2;
                 LogoCell.Colspan = 2;
                 LogoCell.Border = Rectangle.BOX;
