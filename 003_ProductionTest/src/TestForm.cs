@@ -1370,7 +1370,10 @@ namespace ProductionTest
                 // the last script is lost.
                 ReportWrite();
                 string filePath = myReport.FilePath;
-                myReport.CloseReport();
+                if (myReport.CloseReport() != 0)
+                {
+                    MessageBox.Show("Unable to save report: " + filePath, "Report Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
 
                 if (!testFailed)
                 {
