@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Text;
+using System.Threading;
 using scr1000_gui.classes;
 using Xunit;
 
@@ -44,25 +47,38 @@ namespace scr1000_gui.Tests
             }
         }
 
-        [Fact]
-        public void ConfigFileReadsAndWritesBack()
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("de-DE")]
+        public void ConfigFileReadsAndWritesBack(string culture)
         {
-            File.WriteAllLines(file, new[] {
-                "PID,DataType,Name,Description,Units,Value,Default,Min,Max,Access",
-                "4096,0,Setpoint,Output setpoint,V,120,100,0,480,1",
-                "4097,7,Gain,Loop gain,Q12,1.5,1,0,8,1,4660,True" });
-            List<OzConfigParam> parms = null;
-            Assert.Equal(ConfigFileHandler.ErrorTypes.NONE, ConfigFileHandler.Read(file, ref parms).Id);
-            Assert.Equal(2, parms.Count);
-            Assert.Equal(OzDataTypes.F32, parms[1].DataType);
-            Assert.Equal(1.5m, parms[1].NewValue);
-            Assert.Equal(4660u, parms[1].Password);
+            // The files are code page 1252 text with a point for decimals, whatever the user's culture.
+            CultureInfo before = CultureInfo.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+            try
+            {
+                File.WriteAllLines(file, new[] {
+                    "PID,DataType,Name,Description,Units,Value,Default,Min,Max,Access",
+                    "4096,0,Setpoint,Output setpoint,\u00b0C,120,100,0,480,1",
+                    "4097,7,Gain,Loop gain,Q12,1.5,1,0,8,1,4660,True" }, Encoding.GetEncoding(1252));
+                List<OzConfigParam> parms = null;
+                Assert.Equal(ConfigFileHandler.ErrorTypes.NONE, ConfigFileHandler.Read(file, ref parms).Id);
+                Assert.Equal(2, parms.Count);
+                Assert.Equal(OzDataTypes.F32, parms[1].DataType);
+                Assert.Equal(1.5m, parms[1].NewValue);
+                Assert.Equal(4660u, parms[1].Password);
+                Assert.Equal(OzConfigDisplay.ALL, parms[1].Display);
 
-            Assert.Equal(ConfigFileHandler.ErrorTypes.NONE, ConfigFileHandler.Write(file, parms).Id);
-            List<OzConfigParam> again = null;
-            ConfigFileHandler.Read(file, ref again);
-            Assert.Equal(parms.ConvertAll(p => p.Name + p.NewValue + p.MaxValue + p.ShowHex),
-                again.ConvertAll(p => p.Name + p.NewValue + p.MaxValue + p.ShowHex));
+                Assert.Equal(ConfigFileHandler.ErrorTypes.NONE, ConfigFileHandler.Write(file, parms).Id);
+                List<OzConfigParam> again = null;
+                Assert.Equal(ConfigFileHandler.ErrorTypes.NONE, ConfigFileHandler.Read(file, ref again).Id);
+                Assert.Equal(parms.ConvertAll(p => p.Name + p.Units + p.NewValue + p.MaxValue + p.ShowHex),
+                    again.ConvertAll(p => p.Name + p.Units + p.NewValue + p.MaxValue + p.ShowHex));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = before;
+            }
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
+using System.Globalization;
 
 namespace scr1000_gui.classes
 {
@@ -33,6 +34,7 @@ namespace scr1000_gui.classes
                 string s; // temporary variables
                 string[] fields;
                 int i;
+                UInt32 u;
                 decimal d;
                 StreamReader r = new StreamReader(fileName, Encoding.GetEncoding(1252));
                 // The caller's list is replaced only when the file exists; on FILE_MISSING it is
@@ -67,22 +69,20 @@ namespace scr1000_gui.classes
                                 p.Description = fields[3].Trim();
                                 p.Units = fields[4].Trim();
                                 // The file value seeds both the new and the target value.
-                                if (Decimal.TryParse(fields[5].Trim(), out d)) p.NewValue = p.TargetValue = d;
+                                if (Decimal.TryParse(fields[5].Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out d)) p.NewValue = p.TargetValue = d;
                                 else throw new Exception("Invalid Value (5) on line " + lineCount.ToString());
-                                if (Decimal.TryParse(fields[6].Trim(), out d)) p.DefaultValue = d;
+                                if (Decimal.TryParse(fields[6].Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out d)) p.DefaultValue = d;
                                 else throw new Exception("Invalid Default Value (6) on line " + lineCount.ToString());
-                                if (Decimal.TryParse(fields[7].Trim(), out d)) p.MinValue = d;
+                                if (Decimal.TryParse(fields[7].Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out d)) p.MinValue = d;
                                 else throw new Exception("Invalid Min Value (7) on line " + lineCount.ToString());
-                                if (Decimal.TryParse(fields[8].Trim(), out d)) p.MaxValue = d;
+                                if (Decimal.TryParse(fields[8].Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out d)) p.MaxValue = d;
                                 else throw new Exception("Invalid Max Value (8) on line " + lineCount.ToString());
                                 if (Int32.TryParse(fields[9].Trim(), out i)) p.AccessLevel = (OzAccessLevel)i;
                                 else throw new Exception("Invalid Access Level (9) on line " + lineCount.ToString());
                                 if (fields.Length >= 11)
                                 {
-                                    if (Int32.TryParse(fields[10].Trim(), out i)) p.Password = (UInt32)i;
+                                    if (UInt32.TryParse(fields[10].Trim(), out u)) p.Password = u;
                                     else throw new Exception("Invalid Password (10) on line " + lineCount.ToString());
-                                    if (Int32.TryParse(fields[10].Trim(), out i)) p.Display = (OzConfigDisplay)i;
-                                    else throw new Exception("Invalid Display (10) on line " + lineCount.ToString());
                                 }
                                 if (fields.Length >= 12)
                                 {
@@ -124,7 +124,7 @@ namespace scr1000_gui.classes
                 StreamWriter w = null;
                 try
                 {
-                    w = new StreamWriter(fileName, false);
+                    w = new StreamWriter(fileName, false, Encoding.GetEncoding(1252));
                     foreach (OzConfigParam p in parms)
                     {
                         // Always twelve fields, so Read takes every written line through both
@@ -135,11 +135,11 @@ namespace scr1000_gui.classes
                         fields[2] = p.Name;
                         fields[3] = p.Description;
                         fields[4] = p.Units;
-                        // Decimals are written and parsed with the current culture.
-                        fields[5] = p.NewValue.ToString();
-                        fields[6] = p.DefaultValue.ToString();
-                        fields[7] = p.MinValue.ToString();
-                        fields[8] = p.MaxValue.ToString();
+                        // Decimals are written and parsed with a point, whatever the current culture.
+                        fields[5] = p.NewValue.ToString(CultureInfo.InvariantCulture);
+                        fields[6] = p.DefaultValue.ToString(CultureInfo.InvariantCulture);
+                        fields[7] = p.MinValue.ToString(CultureInfo.InvariantCulture);
+                        fields[8] = p.MaxValue.ToString(CultureInfo.InvariantCulture);
                         fields[9] = ((int)p.AccessLevel).ToString();
                         fields[10] = p.Password.ToString();
                         fields[11] = p.ShowHex.ToString();
