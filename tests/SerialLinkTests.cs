@@ -61,27 +61,47 @@ namespace scr1000_gui.Tests
             CommsForm.CommsDesc serial = new CommsForm.CommsDesc(ProgramFixture.DevicePort, 19200, 1);
             CommsForm.CommsDesc can = new CommsForm.CommsDesc(null, (int)OzCanBitRate._500K, 1);
             // Picks 1M and the CAN channel in the open dialog, then presses OK.
+            Assert.Equal(DialogResult.OK, WhileOpen(f =>
+            {
+                ((ComboBox)ProgramFixture.Field(f, "cbCanBaud")).SelectedIndex = 0;
+                ((ComboBox)ProgramFixture.Field(f, "cbCanPort")).SelectedIndex = 0;
+                ((Button)ProgramFixture.Field(f, "bOk")).PerformClick();
+            }, () => CommsForm.Show(ref serial, ref can)));
+            Assert.Equal((int)OzCanBitRate._1M, can.baudRate);
+            Assert.Equal(CanDriver.FindAllDevices(null)[0].devName, can.portName);
+
+            // With the saved ports gone nothing is selected; OK keeps their names.
+            serial.portName = "/dev/ttyUSB99";
+            can.portName = "gone";
+            Assert.Equal(DialogResult.OK, WhileOpen(f => ((Button)ProgramFixture.Field(f, "bOk")).PerformClick(),
+                () => CommsForm.Show(ref serial, ref can)));
+            Assert.Equal("/dev/ttyUSB99", serial.portName);
+            Assert.Equal("gone", can.portName);
+
+            // Closed by its window button after that OK, the dialog is not confirmed.
+            Assert.Equal(DialogResult.Cancel, WhileOpen(f => f.Close(), () => CommsForm.Show(ref serial)));
+        }
+
+        /// <summary>Shows the dialog and does the step on it once it is open.</summary>
+        static DialogResult WhileOpen(Action<CommsForm> step, Func<DialogResult> show)
+        {
             Timer picker = new Timer { Interval = 100 };
             picker.Tick += (s, e) =>
             {
                 foreach (CommsForm f in Application.OpenForms.OfType<CommsForm>().ToArray())
                 {
-                    ((ComboBox)ProgramFixture.Field(f, "cbCanBaud")).SelectedIndex = 0;
-                    ((ComboBox)ProgramFixture.Field(f, "cbCanPort")).SelectedIndex = 0;
-                    ((Button)ProgramFixture.Field(f, "bOk")).PerformClick();
+                    step(f);
                 }
             };
             picker.Start();
             try
             {
-                Assert.Equal(DialogResult.OK, CommsForm.Show(ref serial, ref can));
+                return show();
             }
             finally
             {
                 picker.Stop();
             }
-            Assert.Equal((int)OzCanBitRate._1M, can.baudRate);
-            Assert.Equal(CanDriver.FindAllDevices(null)[0].devName, can.portName);
         }
 
         [Fact]

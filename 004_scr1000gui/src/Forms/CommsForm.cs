@@ -12,8 +12,9 @@ namespace scr1000_gui.Forms
         private IContainer components = null;
         private Panel pnlMain;
         /// <summary>
-        /// Static, so it holds the outcome of the last OK or Cancel click on any instance; both
-        /// Show methods read it after ShowDialog returns.
+        /// Static, so it holds the outcome of the last OK or Cancel click on any instance; each new
+        /// dialog sets it to Cancel, so closing one any other way counts as Cancel. Both Show
+        /// methods read it after ShowDialog returns.
         /// </summary>
         private static DialogResult myResult;
         private SplitContainer spMain;
@@ -225,6 +226,7 @@ namespace scr1000_gui.Forms
         public CommsForm()
         {
             this.InitializeComponent();
+            CommsForm.myResult = DialogResult.Cancel;
             
             // Serial defaults are 19200 baud and ID 1; the ID is then set to 2 through
             // SerialDeviceId below.
@@ -465,12 +467,15 @@ namespace scr1000_gui.Forms
         {
             CommsForm.myResult = DialogResult.OK;
             this.serPort.baudRate = int.Parse(this.cbBaud.Items[this.cbBaud.SelectedIndex].ToString());
-            this.serPort.portName = this.cbPort.Items[this.cbPort.SelectedIndex].ToString();
+            // With no port selected (none found, or the stored one is gone) the name is kept.
+            if (this.cbPort.SelectedIndex >= 0)
+                this.serPort.portName = this.cbPort.Items[this.cbPort.SelectedIndex].ToString();
             if (this.canPort != null)
             {
                 // The list is filled in code order, so the selected index is the CANBaudRate code.
                 this.canPort.baudRate = this.cbCanBaud.SelectedIndex;
-                this.canPort.portName = this.cbCanPort.Items[this.cbCanPort.SelectedIndex].ToString();
+                if (this.cbCanPort.SelectedIndex >= 0)
+                    this.canPort.portName = this.cbCanPort.Items[this.cbCanPort.SelectedIndex].ToString();
             }
             // Closing ends the modal dialog, so ShowDialog returns. Show still reads serPort
             // and canPort afterwards because they are plain fields.
