@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
 using scr1000_gui.classes;
@@ -59,6 +60,24 @@ namespace scr1000_gui.Tests
                 grid.EditingControl.Text = "0x200";
                 Assert.True(grid.EndEdit());
                 Assert.Equal(0x200, Send(main, new Register(Register.ModifierType.READ, 1, 0x1102, Register.DataSize.SIZE_32_BITS)).DataValue);
+
+                // Closed and opened at once, as Comms › Properties › OK does when connected: the
+                // window still applies replies once the stop's worker is done. The write goes as for
+                // destination 0, so its echo does not reach the row.
+                Send(main, new Register(Register.ModifierType.WRITE, 0, 0x1100, 654));
+                ProgramFixture.Call(main, "CloseComms");
+                ProgramFixture.Call(main, "OpenComms");
+                int target = ((DataGridViewColumn)ProgramFixture.Field(cfg, "dgColRealValue")).Index;
+                BackgroundWorker stop = (BackgroundWorker)ProgramFixture.Field(cfg, "bgStop");
+                Assert.True(ProgramFixture.Pump(() => grid.Rows[0].Cells[target].Value.ToString() == "654" && !stop.IsBusy));
+                Assert.True(((Timer)ProgramFixture.Field(cfg, "tmrUpdate")).Enabled);
+
+                // A file with no parameters empties the lists; Select/Deselect All has nothing to change.
+                string empty = Path.Combine(Path.GetTempPath(), "ConfigFormTestsEmpty.ozCfg");
+                File.WriteAllLines(empty, new[] { "PID,DataType,Name,Description,Units,Value,Default,Min,Max,Access" });
+                cfg.LoadFromFile(empty);
+                ((CheckBox)ProgramFixture.Field(cfg, "cbSelect")).Checked = false;
+                Assert.Equal(0, grid.Rows.Count);
             }
             finally
             {

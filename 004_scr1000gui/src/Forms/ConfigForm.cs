@@ -436,7 +436,7 @@ namespace scr1000_gui.Forms
 
         private void cbSelect_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.cbList.Items == null)
+            if (this.cbList.Items == null || this.cbList.Items.Count == 0)
             {
                 return;
             }
