@@ -72,6 +72,15 @@ namespace scr1000_gui.Tests
                 Assert.True(ProgramFixture.Pump(() => grid.Rows[0].Cells[target].Value.ToString() == "654" && !stop.IsBusy));
                 Assert.True(((Timer)ProgramFixture.Field(cfg, "tmrUpdate")).Enabled);
 
+                // Save › Cancel (its dialog closed) leaves the file as it was.
+                string saved = File.ReadAllText(cfg.ConfigFile);
+                Timer cancel = new Timer { Interval = 300 };
+                cancel.Tick += (o, a) => { foreach (Form f in Application.OpenForms) if (f.Modal) { f.Close(); break; } };
+                cancel.Start();
+                ProgramFixture.Call(cfg, "bSave_Click", cfg, EventArgs.Empty);
+                cancel.Stop();
+                Assert.Equal(saved, File.ReadAllText(cfg.ConfigFile));
+
                 // A file with no parameters empties the lists; Select/Deselect All has nothing to change.
                 string empty = Path.Combine(Path.GetTempPath(), "ConfigFormTestsEmpty.ozCfg");
                 File.WriteAllLines(empty, new[] { "PID,DataType,Name,Description,Units,Value,Default,Min,Max,Access" });
