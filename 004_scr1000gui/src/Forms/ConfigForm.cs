@@ -1034,7 +1034,9 @@ namespace scr1000_gui.Forms
             {
                 if (isEnabled)
                 {
-                    this.toBeUpdated.Enqueue(newVal);
+                    // Replies come from MainForm's handler thread, so the queue is changed under its lock.
+                    lock (this.toBeUpdated)
+                        this.toBeUpdated.Enqueue(newVal);
                 }
                 else
                 {
@@ -1100,7 +1102,9 @@ namespace scr1000_gui.Forms
         {
             while (this.toBeUpdated.Count > 0)
             {
-                Register regUpd = this.toBeUpdated.Dequeue();
+                Register regUpd;
+                lock (this.toBeUpdated)
+                    regUpd = this.toBeUpdated.Dequeue();
 
                 ushort addr = regUpd.Address;
                 string disp;
@@ -1362,7 +1366,8 @@ namespace scr1000_gui.Forms
         public bool Start()
         {
             this.isEnabled = true;
-            this.toBeUpdated.Clear();
+            lock (this.toBeUpdated)
+                this.toBeUpdated.Clear();
             tmrUpdate.Start();
             this.SetButtonStates(true);
             this.ReadAll();
@@ -1382,7 +1387,9 @@ namespace scr1000_gui.Forms
                 this.SetButtonStates(false);
                 this.isEnabled = false;
                 this.lblStatus.Visible = false;
-                this.bgStop.RunWorkerAsync();
+                // A worker still busy from an earlier Stop does that for this one too.
+                if (!this.bgStop.IsBusy)
+                    this.bgStop.RunWorkerAsync();
             }
             else
             {
