@@ -192,7 +192,8 @@ namespace FlashChipLib {
             myPacketHandler.Enable();
 
             // connect to the bootloader
-            statLbl.Text = "Connecting to bootloader ...";
+            // This runs on the worker thread, so the label is set on the form's own thread.
+            Invoke(new Action(() => statLbl.Text = "Connecting to bootloader ..."));
             myLog.Write(new DebugLog.LogMsg(DebugLogLevel.LOG_INFO, "Connecting to bootloader..."));
             if (myPacketHandler.SyncTarget()) {
                 myLog.Write(new DebugLog.LogMsg(DebugLogLevel.LOG_INFO, "Bootloader Connected..."));
@@ -228,13 +229,14 @@ namespace FlashChipLib {
                 load = 0x1000;
 
             // read binary file
-            FileStream fs = new FileStream(myProgFile, FileMode.Open, FileAccess.Read);
+            // Disposed when the method ends, so the file is released on an exception too.
+            using FileStream fs = new FileStream(myProgFile, FileMode.Open, FileAccess.Read);
 
             int totalBytes = (int)fs.Length;
             int bytesLeft = totalBytes;
 
             // start up the download
-            statLbl.Text = "Sending data ...   (0% complete)";
+            Invoke(new Action(() => statLbl.Text = "Sending data ...   (0% complete)"));
             // Start-of-download header: opcode, then load address and image length, each as 4
             // bytes with the high byte first. An application of 5000 bytes gives 00 00 10 00 and
             // 00 00 13 88.
@@ -350,7 +352,11 @@ namespace FlashChipLib {
         }
 
         private void bgFlashUpdate_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
-            if (e.Result != null) {
+            // Result rethrows the worker's exception, so an exception is shown first.
+            if (e.Error != null) {
+                MessageBox.Show("Error - " + e.Error.Message,
+                  "Flash Programmer", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            } else if (e.Result != null) {
                 MessageBox.Show(e.Result.ToString(),
                   "Flash Programmer", MessageBoxButtons.OK, MessageBoxIcon.Error);
             } else {

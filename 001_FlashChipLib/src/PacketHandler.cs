@@ -407,7 +407,8 @@ namespace FlashChipLib
                 // Incoming frames use the outgoing layout, and the length counts the whole frame.
                 // { 0x04, 0x41, 0x40, 0x01 } yields { 0x40, 0x01 }.
                 int dataLength = data[0];
-                if (packet.Length != dataLength)
+                // A lone byte below 2 cannot be a frame: it has no room for the length and checksum.
+                if (packet.Length != dataLength || dataLength < 2)
                 {
                     return false;
                 }
@@ -456,12 +457,22 @@ namespace FlashChipLib
                 if (myState == BusState.TX_PENDING && myTxQueue.Count >0)
                 {
                     data = (SendData)myTxQueue.Dequeue();
-                    port.Write(data.data, 0, data.data.Length);
+                    try
+                    {
+                        port.Write(data.data, 0, data.data.Length);
 
-                    if (data.needsResponse)
-                        myState = BusState.RX_PENDING;
-                    else
-                        myState = BusState.IDLE;
+                        if (data.needsResponse)
+                            myState = BusState.RX_PENDING;
+                        else
+                            myState = BusState.IDLE;
+                    }
+                    catch (System.Exception)
+                    {
+                        // A port that fails or is gone ends the exchange as an error, so the
+                        // waiting caller is released and the thread lives on.
+                        errCountCount++;
+                        myState = BusState.ERROR;
+                    }
                 }
 
                 //receive messages
@@ -511,6 +522,7 @@ namespace FlashChipLib
                         if (retryCount++ >= WAIT_TIME_MILLISECONDS)  //arbitrary timeout check
                         {
                             rawMsg.Clear(); //clear our message
+                            errCountCount++;
                             myState = BusState.ERROR;  // we hit our timeout value waiting on a response
                             retryCount = 0;
                         }
@@ -541,14 +553,22 @@ namespace FlashChipLib
         bool Read(ref byte[] data)
         {
             // Drains whatever is buffered now. When nothing is read, data is left as it was and
-            // false is returned.
+            // false is returned; a port that fails or is gone reads as nothing, so the receive
+            // timeout ends the exchange.
             bool retVal = false;
             List<byte> readData = new List<byte>();
 
-            while (port.BytesToRead > 0)
+            try
             {
-                readData.Add((byte)port.ReadByte());
-                retVal = true;
+                while (port.BytesToRead > 0)
+                {
+                    readData.Add((byte)port.ReadByte());
+                    retVal = true;
+                }
+            }
+            catch (System.Exception)
+            {
+                retVal = false;
             }
             if (retVal)
             {
