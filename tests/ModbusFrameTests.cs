@@ -73,11 +73,14 @@ namespace scr1000_gui.Tests
             Assert.Equal(OperationStatus.ILLEGAL_DATA_ADDRESS, msg.Status);
         }
 
-        [Fact]
-        public void WriteMultipleReplyWithBadCrcIsAnError()
+        [Theory]
+        [InlineData("01 10 10 00 00 02 45 08", "01 10 10 00 00 02 45 09")]
+        [InlineData("01 03 04 00 2a 00 01 1a 3b", "01 03 04 00 2a 00 01 1a 3c")]
+        [InlineData("01 06 00 08 00 07 49 ca", "01 06 00 08 00 07 49 cb")]
+        public void ReplyWithBadCrcIsAnError(string good, string bad)
         {
-            Assert.Equal(OperationStatus.NO_ERROR, Parse("01 10 10 00 00 02 45 08").Status);
-            OzModbusMsg msg = Parse("01 10 10 00 00 02 45 09");
+            Assert.Equal(OperationStatus.NO_ERROR, Parse(good).Status);
+            OzModbusMsg msg = Parse(bad);
             Assert.Equal(FunctionType.EXCEPTION_RESPONSE, msg.FunctionCode & FunctionType.EXCEPTION_RESPONSE);
             Assert.Equal(OperationStatus.ILLEGAL_DATA_VALUE, msg.Status);
         }

@@ -56,6 +56,32 @@ namespace scr1000_gui.Tests
         }
 
         [Fact]
+        public void DriverReportsPortErrorsAndTakesAReplyOnItsLastPass()
+        {
+            ModbusSerialDriver port = new ModbusSerialDriver();
+            OzModbusMsg rx = null;
+            Assert.False(port.Transfer(new OzModbusMsgReadRegRequest(1, 4080, 1), ref rx));
+            Assert.False(port.OpenPort("", 57600, System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One, System.IO.Ports.Handshake.None));
+            Assert.True(port.OpenPort(ProgramFixture.DevicePort, 57600, System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One, System.IO.Ports.Handshake.None));
+            try
+            {
+                // One pass and no retry: the first reply comes too late, and is waiting when the
+                // second request's only pass reads it.
+                port.TransferTimeout = 1;
+                port.TransferRetryCount = 0;
+                port.Transfer(new OzModbusMsgReadRegRequest(1, 4080, 1), ref rx);
+                System.Threading.Thread.Sleep(200);
+                Assert.True(port.Transfer(new OzModbusMsgReadRegRequest(1, 4080, 1), ref rx));
+                Assert.Equal(new short[] { 2 }, rx.DataValues);
+                System.Threading.Thread.Sleep(200);
+            }
+            finally
+            {
+                port.ClosePort();
+            }
+        }
+
+        [Fact]
         public void CanBitRateIsKeptAsItsCode()
         {
             CommsForm.CommsDesc serial = new CommsForm.CommsDesc(ProgramFixture.DevicePort, 19200, 1);

@@ -88,22 +88,21 @@ namespace OzModbusLib
                 return true;
             }
 
-            // Setup the port
-            myPort.PortName = port;
-            myPort.BaudRate = baudRate;
-            myPort.Parity = parity;
-            myPort.DataBits = dataBits;
-            myPort.StopBits = stopBits;
-            myPort.Handshake = handshake;
-
-            // Set some timeouts on the read and writes of the port
-            myPort.ReadTimeout = 500;
-            // These timeouts apply to single port reads and writes, not to the whole reply wait,
-            // which xferTimeoutMS governs.
-            myPort.WriteTimeout = 500;
-
             try
             {
+                // Setup the port; a setting the port rejects is a problem opening it, as below
+                myPort.PortName = port;
+                myPort.BaudRate = baudRate;
+                myPort.Parity = parity;
+                myPort.DataBits = dataBits;
+                myPort.StopBits = stopBits;
+                myPort.Handshake = handshake;
+
+                // Set some timeouts on the read and writes of the port
+                myPort.ReadTimeout = 500;
+                // These timeouts apply to single port reads and writes, not to the whole reply wait,
+                // which xferTimeoutMS governs.
+                myPort.WriteTimeout = 500;
 
                 // Actually open the port
                 myPort.Open();
@@ -185,72 +184,86 @@ namespace OzModbusLib
             //  around until we have the max transfer tries
             if (IsOpen)
             {
-                // Each pass sends the whole request again; a late reply to an earlier send may
-                // then mix into the new buffer.
-                while (keepTrying)
+                try
                 {
-                    // Write the data
-                    this.Write(txMsg.ByteStream.ToArray());
-
-                    // Reset the inner counter and the buffer
-                    innerCnt = 0;
-                    // Starts a new reply buffer for each send so bytes from a timed-out attempt
-                    // are not parsed again.
-                    dataBuffer.Clear();
-
-                    // Post-increment means a break on the last allowed pass still leaves innerCnt
-                    // below the limit, so it counts as a success.
-                    while (innerCnt++ < this.xferTimeoutMS)
+                    // Each pass sends the whole request again; a late reply to an earlier send may
+                    // then mix into the new buffer.
+                    while (keepTrying)
                     {
-                        // Try to read the response
-                        if (this.Read(ref rxData))
-                        {
-                            // Process what ever data we got,
-                            //  we may have only gotten a portion of the total response  
-                            foreach (byte myByte in rxData)
-                            {
-                                // Bytes build up across reads because a reply can come in over
-                                // several reads.
-                                dataBuffer.Add(myByte);
-                            }
+                        // Write the data
+                        this.Write(txMsg.ByteStream.ToArray());
 
-                            // Try to process the message
-                            if (OzModbusLib.ProtocolModbus.ProcessMessage(dataBuffer, ref rxMsg))
+                        // Reset the inner counter and the buffer
+                        innerCnt = 0;
+                        // Starts a new reply buffer for each send so bytes from a timed-out attempt
+                        // are not parsed again.
+                        dataBuffer.Clear();
+
+                        // Post-increment means a break on the last allowed pass leaves innerCnt at
+                        // the limit, while running out leaves it one above.
+                        while (innerCnt++ < this.xferTimeoutMS)
+                        {
+                            // Try to read the response
+                            if (this.Read(ref rxData))
                             {
-                                // Process message was successful - break out
-                                //  of the wait for response loop
-                                break;
+                                // Process what ever data we got,
+                                //  we may have only gotten a portion of the total response  
+                                foreach (byte myByte in rxData)
+                                {
+                                    // Bytes build up across reads because a reply can come in over
+                                    // several reads.
+                                    dataBuffer.Add(myByte);
+                                }
+
+                                // Try to process the message
+                                if (OzModbusLib.ProtocolModbus.ProcessMessage(dataBuffer, ref rxMsg))
+                                {
+                                    // Process message was successful - break out
+                                    //  of the wait for response loop
+                                    break;
+                                }
+                            }
+                            // let you catch a breather
+                            Thread.Sleep(1);
+                        }
+
+                        // Passing the limit means no full reply was parsed during this attempt.
+                        if (innerCnt > this.xferTimeoutMS)
+                        {
+                            // Did not process (or get a response to our) message
+                            if (outerCnt++ >= this.xferRetryCnt)
+                            {
+                                // With outerCnt starting at 0 this returns after xferRetryCnt + 1
+                                // failed attempts.
+                                return false;
                             }
                         }
-                        // let you catch a breather
-                        Thread.Sleep(1);
-                    }
-
-                    // Reaching the limit means no full reply was parsed during this attempt.
-                    if (innerCnt >= this.xferTimeoutMS)
-                    {
-                        // Did not process (or get a response to our) message
-                        if (outerCnt++ >= this.xferRetryCnt)
+                        else
                         {
-                            // With outerCnt starting at 0 this returns after xferRetryCnt + 1
-                            // failed attempts.
-                            return false;
-                        }
-                    }
-                    else
-                    {
-                        // Try to decode the response
-                        keepTrying = false;
+                            // Try to decode the response
+                            keepTrying = false;
 
-                        // rxMsg holds the device error reply; the caller can read its Status for
-                        // the exception code.
-                        if ((rxMsg.FunctionCode & FunctionType.EXCEPTION_RESPONSE) == FunctionType.EXCEPTION_RESPONSE)
-                        {
-                            // Exception response was returned - no point in continuing
-                            return false;
+                            // rxMsg holds the device error reply; the caller can read its Status for
+                            // the exception code.
+                            if ((rxMsg.FunctionCode & FunctionType.EXCEPTION_RESPONSE) == FunctionType.EXCEPTION_RESPONSE)
+                            {
+                                // Exception response was returned - no point in continuing
+                                return false;
+                            }
                         }
                     }
                 }
+                catch (Exception)
+                {
+                    // A write that times out or a port that fails or drops during the
+                    // transfer is a port error
+                    return false;
+                }
+            }
+            else
+            {
+                // A closed port is a port error: nothing was sent
+                return false;
             }
 
             // Return that we were able to send the message, but maybe not 

@@ -184,8 +184,8 @@ namespace OzModbusLib
                         myByteStream.Add((byte)(curData >> 8));
                         myByteStream.Add((byte)(curData & 0xFF));
                     }
-                    // Writes back the CRC that was received rather than a newly computed one.
-                    myByteStream.Add((byte)(this.CRC >> 8));
+                    ushort CRC = CRC16.Calculate(myByteStream.Count, myByteStream);
+                    myByteStream.Add((byte)(CRC >> 8));
                     myByteStream.Add((byte)(CRC & 0xFF));
                 }
                 else
@@ -231,7 +231,8 @@ namespace OzModbusLib
                     // indices 3 and 5.
                     for (int i = 3; i < this.ByteCount + 2; i += 2)
                     {
-                        if (i >= value.Count)
+                        // Both bytes of a register must lie before the two CRC bytes.
+                        if (i + 1 >= value.Count - 2)
                         {
                             break;
                         }
@@ -243,11 +244,19 @@ namespace OzModbusLib
                         }
                         myData.Add((short)curData);
                     }
-                    // Taken from the last two bytes with no check, so the frame passed in must end
-                    // at the CRC.
+                    // Taken from the last two bytes, so the frame passed in must end at the CRC.
                     uint msgCRC = (ushort)(value[value.Count - 2] << 8);
                     msgCRC |= value[value.Count - 1];
                     myCrc = (ushort)msgCRC;
+                    // Checked once the frame holds all its data; ProcessMessage first passes only
+                    // MinSize bytes to learn the byte count.
+                    int calCRC = CRC16.Calculate(value.Count - 2, value);
+                    if (value.Count >= this.ByteCount + 5 && msgCRC != calCRC)
+                    {
+                        // CRC error
+                        myFuncType = FunctionType.READ_HOLDING_REGS | FunctionType.EXCEPTION_RESPONSE;
+                        myStatusType = OperationStatus.ILLEGAL_DATA_VALUE;
+                    }
                 }
             }
         }

@@ -64,6 +64,7 @@ namespace OzModbusLib
         {
             // 0x0B = 11 bytes: 7 header bytes, one register, 2 CRC bytes.
             myMinSize = 0x0B;     
+            myData = new List<short>();
         }
 
         public override List<short> DataValues
@@ -157,7 +158,8 @@ namespace OzModbusLib
                         // Register bytes begin at index 7 after the byte-count field.
                         for (int i = 7; i < this.ByteCount + 6; i += 2)
                         {
-                            if (i >= value.Count)
+                            // Both bytes of a register must lie before the two CRC bytes.
+                            if (i + 1 >= value.Count - 2)
                             {
                                 break;
                             }
@@ -171,10 +173,17 @@ namespace OzModbusLib
                             }
                             myData.Add((short)curData);
                         }
-                        // The CRC is taken from the last two bytes and not checked here.
+                        // The CRC is taken from the last two bytes.
                         int msgCRC = (ushort)(value[value.Count-2] << 8);
                         msgCRC |= value[value.Count-1];
                         myCrc = (ushort)msgCRC;
+                        int calCRC = CRC16.Calculate(value.Count - 2, value);
+                        if (msgCRC != calCRC)
+                        {
+                            // CRC error
+                            myFuncType = FunctionType.WRITE_MULT_HOLDING_REG | FunctionType.EXCEPTION_RESPONSE;
+                            myStatusType = OperationStatus.ILLEGAL_DATA_VALUE;
+                        }
                     }
 
                 }

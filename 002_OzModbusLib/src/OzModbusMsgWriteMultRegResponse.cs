@@ -14,13 +14,11 @@ namespace OzModbusLib
             InitClass();
         }
       
-        /// <summary>
-        /// regCount is not stored, so a reply built this way reports 0 registers.
-        /// </summary>
         public OzModbusMsgWriteMultRegResponse(byte deviceId, ushort address, ushort regCount)
             : base(deviceId, address)
         {
             InitClass();
+            myByteCount = (ushort)(regCount << 1);
         }
 
         private void InitClass()

@@ -119,6 +119,13 @@ namespace OzModbusLib
                     int msgCRC = (ushort)(value[6] << 8);
                     msgCRC |= value[7];
                     myCrc = (ushort)msgCRC;
+                    int calCRC = CRC16.Calculate(6, value);
+                    if (msgCRC != calCRC)
+                    {
+                        // CRC error
+                        myFuncType = FunctionType.WRITE_HOLDING_REG | FunctionType.EXCEPTION_RESPONSE;
+                        myStatusType = OperationStatus.ILLEGAL_DATA_VALUE;
+                    }
                 }
             }
         }
