@@ -407,7 +407,7 @@ namespace FlashChipLib
                 // Incoming frames use the outgoing layout, and the length counts the whole frame.
                 // { 0x04, 0x41, 0x40, 0x01 } yields { 0x40, 0x01 }.
                 int dataLength = data[0];
-                // A lone byte below 2 cannot be a frame: it has no room for the length and checksum.
+                // A length below 2 leaves no room for the length and checksum bytes, so it is no frame.
                 if (packet.Length != dataLength || dataLength < 2)
                 {
                     return false;
