@@ -184,80 +184,78 @@ namespace OzModbusLib
             //  around until we have the max transfer tries
             if (IsOpen)
             {
-                try
+                // Each pass sends the whole request again; a late reply to an earlier send may
+                // then mix into the new buffer.
+                while (keepTrying)
                 {
-                    // Each pass sends the whole request again; a late reply to an earlier send may
-                    // then mix into the new buffer.
-                    while (keepTrying)
+                    // Write the data; a write that times out or a port that fails is a port error
+                    try
                     {
-                        // Write the data
                         this.Write(txMsg.ByteStream.ToArray());
+                    }
+                    catch (Exception)
+                    {
+                        return false;
+                    }
 
-                        // Reset the inner counter and the buffer
-                        innerCnt = 0;
-                        // Starts a new reply buffer for each send so bytes from a timed-out attempt
-                        // are not parsed again.
-                        dataBuffer.Clear();
+                    // Reset the inner counter and the buffer
+                    innerCnt = 0;
+                    // Starts a new reply buffer for each send so bytes from a timed-out attempt
+                    // are not parsed again.
+                    dataBuffer.Clear();
 
-                        // Post-increment means a break on the last allowed pass leaves innerCnt at
-                        // the limit, while running out leaves it one above.
-                        while (innerCnt++ < this.xferTimeoutMS)
+                    // Post-increment means a break on the last allowed pass leaves innerCnt at
+                    // the limit, while running out leaves it one above.
+                    while (innerCnt++ < this.xferTimeoutMS)
+                    {
+                        // Try to read the response
+                        if (this.Read(ref rxData))
                         {
-                            // Try to read the response
-                            if (this.Read(ref rxData))
+                            // Process what ever data we got,
+                            //  we may have only gotten a portion of the total response  
+                            foreach (byte myByte in rxData)
                             {
-                                // Process what ever data we got,
-                                //  we may have only gotten a portion of the total response  
-                                foreach (byte myByte in rxData)
-                                {
-                                    // Bytes build up across reads because a reply can come in over
-                                    // several reads.
-                                    dataBuffer.Add(myByte);
-                                }
-
-                                // Try to process the message
-                                if (OzModbusLib.ProtocolModbus.ProcessMessage(dataBuffer, ref rxMsg))
-                                {
-                                    // Process message was successful - break out
-                                    //  of the wait for response loop
-                                    break;
-                                }
+                                // Bytes build up across reads because a reply can come in over
+                                // several reads.
+                                dataBuffer.Add(myByte);
                             }
-                            // let you catch a breather
-                            Thread.Sleep(1);
-                        }
 
-                        // Passing the limit means no full reply was parsed during this attempt.
-                        if (innerCnt > this.xferTimeoutMS)
-                        {
-                            // Did not process (or get a response to our) message
-                            if (outerCnt++ >= this.xferRetryCnt)
+                            // Try to process the message
+                            if (OzModbusLib.ProtocolModbus.ProcessMessage(dataBuffer, ref rxMsg))
                             {
-                                // With outerCnt starting at 0 this returns after xferRetryCnt + 1
-                                // failed attempts.
-                                return false;
+                                // Process message was successful - break out
+                                //  of the wait for response loop
+                                break;
                             }
                         }
-                        else
-                        {
-                            // Try to decode the response
-                            keepTrying = false;
+                        // let you catch a breather
+                        Thread.Sleep(1);
+                    }
 
-                            // rxMsg holds the device error reply; the caller can read its Status for
-                            // the exception code.
-                            if ((rxMsg.FunctionCode & FunctionType.EXCEPTION_RESPONSE) == FunctionType.EXCEPTION_RESPONSE)
-                            {
-                                // Exception response was returned - no point in continuing
-                                return false;
-                            }
+                    // Passing the limit means no full reply was parsed during this attempt.
+                    if (innerCnt > this.xferTimeoutMS)
+                    {
+                        // Did not process (or get a response to our) message
+                        if (outerCnt++ >= this.xferRetryCnt)
+                        {
+                            // With outerCnt starting at 0 this returns after xferRetryCnt + 1
+                            // failed attempts.
+                            return false;
                         }
                     }
-                }
-                catch (Exception)
-                {
-                    // A write that times out or a port that fails or drops during the
-                    // transfer is a port error
-                    return false;
+                    else
+                    {
+                        // Try to decode the response
+                        keepTrying = false;
+
+                        // rxMsg holds the device error reply; the caller can read its Status for
+                        // the exception code.
+                        if ((rxMsg.FunctionCode & FunctionType.EXCEPTION_RESPONSE) == FunctionType.EXCEPTION_RESPONSE)
+                        {
+                            // Exception response was returned - no point in continuing
+                            return false;
+                        }
+                    }
                 }
             }
             else
@@ -499,12 +497,18 @@ namespace OzModbusLib
             // Drains every byte waiting now; data is left untouched when none arrived.
             List<byte> myBuff = new List<byte>();
 
-            // Read until we run out of data
-            while (myPort.BytesToRead > 0)
+            // Read until we run out of data; a port that fails or drops gives no more data
+            try
             {
-                // Read 1 byte at a time...yuck!
-                myBuff.Add((byte)myPort.ReadByte());
-                rtnVal = true;
+                while (myPort.BytesToRead > 0)
+                {
+                    // Read 1 byte at a time...yuck!
+                    myBuff.Add((byte)myPort.ReadByte());
+                    rtnVal = true;
+                }
+            }
+            catch (Exception)
+            {
             }
             if (rtnVal)
             {
