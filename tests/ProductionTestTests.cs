@@ -96,6 +96,8 @@ namespace scr1000_gui.Tests
                 Assert.Equal(new[] { "1.1", "In range", "V", "40 - 60", "50", "PASSED" }, text.Skip(text.IndexOf("1.1")).Take(6));
                 Assert.Equal(new[] { "1.2", "Out of range", "V", "5 - 9", "3", "FAILED" }, text.Skip(text.IndexOf("1.2")).Take(6));
                 Assert.Contains("DMM-1", text);
+                // The program's own folder, offered to save a report to, is a folder.
+                Assert.True(Directory.Exists((string)ProgramFixture.Field(tester, "myExecPath")));
 
                 // Run from the menu of the test node, with the report folder gone and Select None
                 // picked during the run: the run ends without a report, and not with the old one.

@@ -1328,9 +1328,9 @@ namespace ProductionTest
                 testData.paths = new List<string>();
                 testData.paths = myDuts[dutIndex].Paths.ToList();
 
-                // CodeBase is a file URI. GetDirectoryName turns it into a path that starts with
-                // "file:\", and the Replace below strips that prefix to leave a plain directory.
-                myExecPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                // Location is the executable's plain path (CodeBase is a file URI, which is no
+                // path); the Replace below leaves such a path as it is.
+                myExecPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 myExecPath = myExecPath.Replace("file:\\", "");
                 testData.paths.Add(myExecPath);
 

@@ -466,7 +466,9 @@ namespace scr1000_gui.Forms
         private void bOk_Click(object sender, EventArgs e)
         {
             CommsForm.myResult = DialogResult.OK;
-            this.serPort.baudRate = int.Parse(this.cbBaud.Items[this.cbBaud.SelectedIndex].ToString());
+            // With no rate selected (one typed that is not in the list) the stored rate is kept.
+            if (this.cbBaud.SelectedIndex >= 0)
+                this.serPort.baudRate = int.Parse(this.cbBaud.Items[this.cbBaud.SelectedIndex].ToString());
             // With no port selected (none found, or the stored one is gone) the name is kept.
             if (this.cbPort.SelectedIndex >= 0)
                 this.serPort.portName = this.cbPort.Items[this.cbPort.SelectedIndex].ToString();
