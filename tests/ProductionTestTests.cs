@@ -45,7 +45,9 @@ namespace scr1000_gui.Tests
             // Cancel and keeps their titles.
             List<string> titles = new List<string>();
             Timer closer = new Timer { Interval = 100 };
-            closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) { titles.Add(f.Text); f.DialogResult = DialogResult.Cancel; } };
+            // The input is shown by the run's own thread, so its dialog is answered on that thread.
+            Action<Form> cancel = f => { if (f.Modal) { titles.Add(f.Text); f.DialogResult = DialogResult.Cancel; } };
+            closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) { if (f.InvokeRequired) f.BeginInvoke(cancel, f); else cancel(f); } };
             try
             {
                 ProgramFixture.Call(main, "mnuViewTest_Click", null, EventArgs.Empty);
