@@ -29,25 +29,21 @@ namespace scr1000_gui.Tests
                 "REPORT,1,121,1.1,In range,V",
                 "CHECK,1,122,1,5,9",
                 "REPORT,1,122,1.2,Out of range,V",
-                // A wait repeated by a loop, a poll with no update period and an input the
-                // operator cancels all end.
+                // A wait repeated by a loop and a poll with no update period both end.
                 "LOOP,3,1,0",
                 "WAIT,1",
-                "POLL,1,121,1,100,200,0,300",
-                "INPUT,1,123,1,0,10,Entry,Enter a value");
+                "POLL,1,121,1,100,200,0,300");
             // A wait below zero throws inside the run, and that script is not passed.
             Write("crash.test", "NAME,Crash", "WAIT,-2");
             string dutFile = Write("board.dut", "DUT," + dutName, "PROCEDURE,TP-1", "EQUIP,DMM-1,123", "PATH," + dir, "FILE,Range check,range.test", "FILE,Crash,crash.test");
             string otherFile = Write("other.dut", "DUT,Other " + dutName, "PROCEDURE,TP-1");
 
             MainForm main = ProgramFixture.Start(false);
-            // Answers every dialog the run opens (equipment serials, messages, the input) with
-            // Cancel and keeps their titles.
+            // Answers every dialog the run opens (equipment serials, messages) with Cancel and
+            // keeps their titles.
             List<string> titles = new List<string>();
             Timer closer = new Timer { Interval = 100 };
-            // The input is shown by the run's own thread, so its dialog is answered on that thread.
-            Action<Form> cancel = f => { if (f.Modal) { titles.Add(f.Text); f.DialogResult = DialogResult.Cancel; } };
-            closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) { if (f.InvokeRequired) f.BeginInvoke(cancel, f); else cancel(f); } };
+            closer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) { titles.Add(f.Text); f.DialogResult = DialogResult.Cancel; } };
             try
             {
                 ProgramFixture.Call(main, "mnuViewTest_Click", null, EventArgs.Empty);
@@ -143,6 +139,21 @@ namespace scr1000_gui.Tests
 
             Assert.Equal(75, input.U16Data);
             Assert.Equal(7.5f, input.Value);
+
+            // Cancelling the entry leaves it at once, without a value; a later entry is answered OK.
+            int shown = 0;
+            Timer answer = new Timer { Interval = 100 };
+            answer.Tick += (s, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) f.DialogResult = shown++ == 0 ? DialogResult.Cancel : DialogResult.OK; };
+            answer.Start();
+            try
+            {
+                input.Run(null);
+            }
+            finally
+            {
+                answer.Stop();
+            }
+            Assert.Equal(1, shown);
         }
     }
 }

@@ -97,10 +97,10 @@ namespace scr1000_gui.Tests
                 port.TransferTimeout = 1;
                 port.TransferRetryCount = 0;
                 port.Transfer(new OzModbusMsgReadRegRequest(1, 4080, 1), ref rx);
-                System.Threading.Thread.Sleep(200);
+                System.Threading.Thread.Sleep(500);
                 Assert.True(port.Transfer(new OzModbusMsgReadRegRequest(1, 4080, 1), ref rx));
                 Assert.Equal(new short[] { 2 }, rx.DataValues);
-                System.Threading.Thread.Sleep(200);
+                System.Threading.Thread.Sleep(500);
             }
             finally
             {
