@@ -208,7 +208,7 @@ namespace FlashChipLib {
                 Thread.Sleep(500);
                 // send a timeout / resync
                 buf = new byte[1];
-                buf[0] = 0x20;
+                buf[0] = (byte)PacketHandler.Commands.PING;
                 myLog.Write(new DebugLog.LogMsg(DebugLogLevel.LOG_INFO, "Pinging bootloader..."));
                 if (myPacketHandler.SendCommand(buf) != 0) {
                     // couldn't get in, exit with error...
@@ -241,7 +241,7 @@ namespace FlashChipLib {
             // bytes with the high byte first. An application of 5000 bytes gives 00 00 10 00 and
             // 00 00 13 88.
             buf = new byte[9];
-            buf[0] = 0x21;
+            buf[0] = (byte)PacketHandler.Commands.DOWNLOAD;
             buf[1] = (byte)(load >> 24);
             buf[2] = (byte)(load >> 16);
             buf[3] = (byte)(load >> 8);
@@ -263,7 +263,7 @@ namespace FlashChipLib {
             // Each DATA packet is the 0x24 opcode plus up to 16 image bytes. A 5000-byte file goes
             // out as 312 full 17-byte packets (4992 bytes) and one 9-byte packet with the last 8
             // bytes. When the size is a multiple of 16 there is no short packet.
-            buf = new byte[17]; buf[0] = 0x24;
+            buf = new byte[17]; buf[0] = (byte)PacketHandler.Commands.SEND_DATA;
             // Update image from the file
             do {
                 if (bytesLeft >= 16) {           /* full packet */
@@ -276,7 +276,7 @@ namespace FlashChipLib {
                     bytesLeft -= 16;
                 } else {                         /* partial packet */
                     buf = new byte[bytesLeft + 1];
-                    buf[0] = 0x24;
+                    buf[0] = (byte)PacketHandler.Commands.SEND_DATA;
                     for (int i = 1; i <= (bytesLeft); i++) {
                         buf[i] = (byte)fs.ReadByte();
                         crc16Update(ref crc, buf[i]);
@@ -284,8 +284,7 @@ namespace FlashChipLib {
                     bytesLeft = 0;
                 }
                 // send the DATA packet
-                int retVal = myPacketHandler.SendCommand(buf);
-                if (retVal != 0) {             // something bad happened!
+                if (myPacketHandler.SendCommand(buf) != 0) {             // something bad happened!
                     e.Result = "Error - Lost communication with target while downloading!" + errData;
                     fs.Close();
                     return;
@@ -305,7 +304,7 @@ namespace FlashChipLib {
 
             if (myTarget == target.APP) {       /* verify the CRC */
                 buf = new byte[3];
-                buf[0] = 0x26;
+                buf[0] = (byte)PacketHandler.Commands.VERIFY_CRC;
                 // High byte first: a CRC of 0x1234 goes out as 0x12, 0x34.
                 buf[1] = (byte)(crc >> 8);
                 buf[2] = (byte)(crc);
@@ -322,7 +321,7 @@ namespace FlashChipLib {
 
             /* all done, let 'er go! */
             buf = new byte[1];
-            buf[0] = 0x25;
+            buf[0] = (byte)PacketHandler.Commands.RESET;
             if (myPacketHandler.SendCommand(buf) != 0) {
                 // couldn't restart, exit with error...
                 e.Result = "Error - Failed to restart the Controller application!" + errData;
@@ -342,7 +341,7 @@ namespace FlashChipLib {
         /// seeds it with 0xFFFF.
         /// </summary>
         private void crc16Update(ref int crc, byte dataByte) {
-            crc ^= (int)(dataByte & 0x00ff);
+            crc ^= dataByte & 0x00ff;
             for (int bits = 0; bits < 8; bits++) {
                 if ((crc & 0x0001) != 0)
                     crc = (crc >> 1) ^ 0xA001;

@@ -59,7 +59,7 @@ namespace FlashChipLib
         Queue<SendData> myTxQueue;
         Queue<byte[]> myRxQueue;
         CommonForms.LogRequestor myLog;
-        int errCountCount;
+        int errorCount;
         
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace FlashChipLib
                 myEnabled = true;
                 myTxQueue.Clear();
                 myRxQueue.Clear();
-                errCountCount = 0;
+                errorCount = 0;
                 myState = BusState.IDLE;
 
                 msgPacketThread = new Thread(MsgThread);
@@ -137,7 +137,7 @@ namespace FlashChipLib
                 msgPacketThread.Abort();
 
             port.Close();
-            myLog.Write(new DebugLog.LogMsg(DebugLogLevel.Warring, "Packet Handler Error Count: " + errCountCount.ToString("X")));
+            myLog.Write(new DebugLog.LogMsg(DebugLogLevel.Warring, "Packet Handler Error Count: " + errorCount.ToString("X")));
         }
 
         //sends sync command
@@ -153,8 +153,7 @@ namespace FlashChipLib
                 //ping the target
                 byte[] data;
                 data = new byte[1] { (byte)Commands.PING };
-                int status = SendCommand(data);
-                if (status != 0)
+                if (SendCommand(data) != 0)
                 {
                     return false;
                 }
@@ -389,7 +388,7 @@ namespace FlashChipLib
             data = null;
             if (myRxQueue.Count > 0)
             {
-                byte[] packet = (byte[])myRxQueue.Dequeue();
+                byte[] packet = myRxQueue.Dequeue();
                 if (packet == null || packet.Length == 0)
                     return false;
 
@@ -456,7 +455,7 @@ namespace FlashChipLib
                 //send message - it'll test the state to see what it needs to do
                 if (myState == BusState.TX_PENDING && myTxQueue.Count >0)
                 {
-                    data = (SendData)myTxQueue.Dequeue();
+                    data = myTxQueue.Dequeue();
                     try
                     {
                         port.Write(data.data, 0, data.data.Length);
@@ -470,7 +469,7 @@ namespace FlashChipLib
                     {
                         // A port that fails or is gone ends the exchange as an error, so the
                         // waiting caller is released and the thread lives on.
-                        errCountCount++;
+                        errorCount++;
                         myState = BusState.ERROR;
                     }
                 }
@@ -522,7 +521,7 @@ namespace FlashChipLib
                         if (retryCount++ >= WAIT_TIME_MILLISECONDS)  //arbitrary timeout check
                         {
                             rawMsg.Clear(); //clear our message
-                            errCountCount++;
+                            errorCount++;
                             myState = BusState.ERROR;  // we hit our timeout value waiting on a response
                             retryCount = 0;
                         }
