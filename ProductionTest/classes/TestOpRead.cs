@@ -21,7 +21,7 @@ namespace ProductionTest.classes
         /// The value is divided by the scale and clamped at 65535, for example 12.5 with scale 0.1
         /// gives raw 125; negatives and fractions are truncated by the cast.
         /// </summary>
-        public float Value { get { return myDataFloat; } set { float val = (float)value; val /= myScaling; if (val > 65535.0f) { myData = 65535; myDataFloat = 65535.0f * myScaling; } else { myData = (ushort)val; myDataFloat = value; } } }
+        public float Value { get { return myDataFloat; } set { float val = value; val /= myScaling; if (val > 65535.0f) { myData = 65535; myDataFloat = 65535.0f * myScaling; } else { myData = (ushort)val; myDataFloat = value; } } }
         public float Scaling { get { return myScaling; } set {myScaling = value;} }
     }//TestOpReg
 
