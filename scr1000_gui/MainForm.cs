@@ -725,7 +725,7 @@ namespace scr1000_gui
           CloseComms();
         }
 
-        myComms.deviceId = (byte)dev.deviceId;
+        myComms.deviceId = dev.deviceId;
         myComms.port.BaudRate = dev.baudRate;
         myComms.port.PortName = dev.portName;
 
@@ -744,7 +744,7 @@ namespace scr1000_gui
           CloseCanTestPort();
         }
 
-        Properties.Settings.Default.canDevBaud = (int)can.baudRate;
+        Properties.Settings.Default.canDevBaud = can.baudRate;
         Properties.Settings.Default.canDevName = can.portName;
 
         OpenCanTestPort();
@@ -901,7 +901,7 @@ namespace scr1000_gui
       }
     }
     /// <summary>
-    /// Every reply goes to every open child. The tester gets it as a Noop event holding only the
+    /// Every reply goes to every open child. The tester gets it as a RESPONSE event holding only the
     /// low 16 bits, so 0x00012345 arrives as 0x2345.
     /// </summary>
     public void UpdateAllChildren()
@@ -940,7 +940,7 @@ namespace scr1000_gui
     {
       if (myDash != null)
       {
-        myDash.Start((byte)myComms.deviceId);
+        myDash.Start(myComms.deviceId);
       }
       if (myConfig != null)
       {
@@ -1177,7 +1177,7 @@ namespace scr1000_gui
 
       if (myComms.port.IsOpen)
       {
-        myDash.Start((byte)myComms.deviceId);
+        myDash.Start(myComms.deviceId);
       }
       else
       {

@@ -73,7 +73,7 @@ namespace scr1000_gui.Forms
             tbSerial.SuspendLayout();
             tbCan.SuspendLayout();
             this.SuspendLayout();
-            pnlMain.Controls.Add((Control)spMain);
+            pnlMain.Controls.Add(spMain);
             pnlMain.Dock = DockStyle.Fill;
             pnlMain.Location = new Point(0, 0);
             pnlMain.Name = "pnlMain";
@@ -83,27 +83,27 @@ namespace scr1000_gui.Forms
             spMain.Location = new Point(0, 0);
             spMain.Name = "spMain";
             spMain.Orientation = Orientation.Horizontal;
-            spMain.Panel1.Controls.Add((Control)tbComms);
-            spMain.Panel2.Controls.Add((Control)bRefresh);
-            spMain.Panel2.Controls.Add((Control)bOk);
-            spMain.Panel2.Controls.Add((Control)bCancel);
+            spMain.Panel1.Controls.Add(tbComms);
+            spMain.Panel2.Controls.Add(bRefresh);
+            spMain.Panel2.Controls.Add(bOk);
+            spMain.Panel2.Controls.Add(bCancel);
             spMain.Size = new Size(316, 185);
             spMain.SplitterDistance = 131;
             spMain.TabIndex = 0;
-            tbComms.Controls.Add((Control)tbSerial);
-            tbComms.Controls.Add((Control)tbCan);
+            tbComms.Controls.Add(tbSerial);
+            tbComms.Controls.Add(tbCan);
             tbComms.Dock = DockStyle.Fill;
             tbComms.Location = new Point(0, 0);
             tbComms.Name = "tbComms";
             tbComms.SelectedIndex = 0;
             tbComms.Size = new Size(316, 131);
             tbComms.TabIndex = 0;
-            tbSerial.Controls.Add((Control)txtId);
-            tbSerial.Controls.Add((Control)cbBaud);
-            tbSerial.Controls.Add((Control)lblPort);
-            tbSerial.Controls.Add((Control)cbPort);
-            tbSerial.Controls.Add((Control)lblBaud);
-            tbSerial.Controls.Add((Control)lblId);
+            tbSerial.Controls.Add(txtId);
+            tbSerial.Controls.Add(cbBaud);
+            tbSerial.Controls.Add(lblPort);
+            tbSerial.Controls.Add(cbPort);
+            tbSerial.Controls.Add(lblBaud);
+            tbSerial.Controls.Add(lblId);
             tbSerial.Location = new Point(4, 22);
             tbSerial.Name = "tbSerial";
             tbSerial.Padding = new Padding(3);
@@ -147,10 +147,10 @@ namespace scr1000_gui.Forms
             lblId.TabIndex = 2;
             lblId.Text = "Device ID:";
             lblId.TextAlign = ContentAlignment.MiddleRight;
-            tbCan.Controls.Add((Control)cbCanBaud);
-            tbCan.Controls.Add((Control)lblCanPort);
-            tbCan.Controls.Add((Control)cbCanPort);
-            tbCan.Controls.Add((Control)lblCanBaud);
+            tbCan.Controls.Add(cbCanBaud);
+            tbCan.Controls.Add(lblCanPort);
+            tbCan.Controls.Add(cbCanPort);
+            tbCan.Controls.Add(lblCanBaud);
             tbCan.Location = new Point(4, 22);
             tbCan.Name = "tbCan";
             tbCan.Padding = new Padding(3);
@@ -207,7 +207,7 @@ namespace scr1000_gui.Forms
             this.AutoScaleDimensions = new SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.ClientSize = new Size(316, 185);
-            this.Controls.Add((Control)pnlMain);
+            this.Controls.Add(pnlMain);
             this.Icon = ((Icon)(resources.GetObject("$this.Icon")));
             this.Name = "CommsForm";
             this.Text = "Properties";
@@ -230,19 +230,19 @@ namespace scr1000_gui.Forms
             
             // Serial defaults are 19200 baud and ID 1; the ID is then set to 2 through
             // SerialDeviceId below.
-            this.serPort = new CommsForm.CommsDesc((string)null, 19200, (byte)1);
+            this.serPort = new CommsForm.CommsDesc(null, 19200, 1);
             // For CAN the baud field holds the CANBaudRate code, so 2 here picks the 500K entry.
-            this.canPort = new CommsForm.CommsDesc((string)null, 2, (byte)1);
-            this.cbBaud.Items.Add((object)57600);
-            this.cbBaud.Items.Add((object)38400);
-            this.cbBaud.Items.Add((object)19200);
+            this.canPort = new CommsForm.CommsDesc(null, 2, 1);
+            this.cbBaud.Items.Add(57600);
+            this.cbBaud.Items.Add(38400);
+            this.cbBaud.Items.Add(19200);
             this.SerialBaudRate = 19200;
-            this.SerialDeviceId = (byte)2;
-            this.cbCanBaud.Items.Add((object)EnumExtensions.EnumExtensions.ToDescription((Enum)OzCanBitRate._1M));
-            this.cbCanBaud.Items.Add((object)EnumExtensions.EnumExtensions.ToDescription((Enum)OzCanBitRate._2M));
-            this.cbCanBaud.Items.Add((object)EnumExtensions.EnumExtensions.ToDescription((Enum)OzCanBitRate._500K));
+            this.SerialDeviceId = 2;
+            this.cbCanBaud.Items.Add(EnumExtensions.EnumExtensions.ToDescription(OzCanBitRate._1M));
+            this.cbCanBaud.Items.Add(EnumExtensions.EnumExtensions.ToDescription(OzCanBitRate._2M));
+            this.cbCanBaud.Items.Add(EnumExtensions.EnumExtensions.ToDescription(OzCanBitRate._500K));
             this.CANBaudRate = 2;
-            this.CANDeviceId = (byte)1;
+            this.CANDeviceId = 1;
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace scr1000_gui.Forms
             // the caller's object even if Cancel is pressed. The setters above ran while cbPort
             // was still empty, so the port is selected later by RefreshDevs.
             commsForm.serPort = serPort;
-            commsForm.canPort = (CommsForm.CommsDesc)null;
+            commsForm.canPort = null;
             commsForm.RefreshDevs();
             commsForm.CenterToParent();
             commsForm.tbComms.TabPages.Remove(commsForm.tbCan);
@@ -384,9 +384,9 @@ namespace scr1000_gui.Forms
                 int num = 0;
                 for (int index = 0; index < this.cbCanBaud.Items.Count; ++index)
                 {
-                    if (this.cbCanBaud.Items[index].ToString() == EnumExtensions.EnumExtensions.ToDescription((Enum)OzCanBitRate._1M))
+                    if (this.cbCanBaud.Items[index].ToString() == EnumExtensions.EnumExtensions.ToDescription(OzCanBitRate._1M))
                         num = 0;
-                    else if (this.cbCanBaud.Items[index].ToString() == EnumExtensions.EnumExtensions.ToDescription((Enum)OzCanBitRate._2M))
+                    else if (this.cbCanBaud.Items[index].ToString() == EnumExtensions.EnumExtensions.ToDescription(OzCanBitRate._2M))
                         num = 1;
                     else
                         num = 2;
@@ -431,7 +431,7 @@ namespace scr1000_gui.Forms
             string[] portNames = System.IO.Ports.SerialPort.GetPortNames();
             this.cbPort.Items.Clear();
             foreach (string obj in portNames)
-                this.cbPort.Items.Add((object)obj);
+                this.cbPort.Items.Add(obj);
             for (int index = 0; index < this.cbPort.Items.Count; ++index)
             {
                 if (this.cbPort.Items[index].ToString() == this.SerialPortName)
@@ -448,7 +448,7 @@ namespace scr1000_gui.Forms
             List<OzCanChanDesc> devs = CanDriver.FindAllDevices("Lorrario SCC");
             this.cbCanPort.Items.Clear();
             foreach (OzCanChanDesc ozCanChanDesc in devs)
-                this.cbCanPort.Items.Add((object)ozCanChanDesc.devName);
+                this.cbCanPort.Items.Add(ozCanChanDesc.devName);
             for (int index = 0; index < this.cbCanPort.Items.Count; ++index)
             {
                 if (this.cbCanPort.Items[index].ToString() == this.CANPortName)
@@ -500,7 +500,7 @@ namespace scr1000_gui.Forms
             if (!byte.TryParse(this.txtId.Text, out result))
             {
                 this.txtId.Text = "1";
-                this.serPort.deviceId = (byte)1;
+                this.serPort.deviceId = 1;
             }
             else
                 this.serPort.deviceId = result;

@@ -296,7 +296,7 @@ namespace scr1000_gui.Forms
                     dgvConfig[dgColId.Index, dgvConfig.RowCount - 1].Value = HexStringToObject(dgvConfig[dgColId.Index, dgvConfig.RowCount - 1].Value.ToString());
                 }
                 //add text to cell
-                int newValIndex = (int)this.dgColNewValue.Index;
+                int newValIndex = this.dgColNewValue.Index;
                 int irow = dgvConfig.Rows.Count - 1;
                 if (myConfig[index].IsUpdated == OzUpdateStatus.NOT_AVAILABLE)
                 {
@@ -589,7 +589,7 @@ namespace scr1000_gui.Forms
                                     // A protected parameter is preceded by a write of the password
                                     // to CFG_PW_ADDR on destination 0, so the password write must
                                     // stay ahead of the read request.
-                                    myReg = new Register(Register.ModifierType.WRITE, 0x00, (ushort)CFG_PW_ADDR, (int)this.GetPassword());
+                                    myReg = new Register(Register.ModifierType.WRITE, 0x00, CFG_PW_ADDR, (int)this.GetPassword());
                                     this.myRequestDelegate(myReg, null);
                                 }
 
@@ -701,7 +701,7 @@ namespace scr1000_gui.Forms
                             {
                                 if (obj.Password != 0)
                                 {
-                                    myReg = new Register(Register.ModifierType.WRITE, 0x00, (ushort)CFG_PW_ADDR, (int)this.GetPassword());
+                                    myReg = new Register(Register.ModifierType.WRITE, 0x00, CFG_PW_ADDR, (int)this.GetPassword());
                                     this.myRequestDelegate(myReg, null);
                                 }
 
@@ -763,10 +763,10 @@ namespace scr1000_gui.Forms
             this.setStatLabel(false);
             // The password must reach CFG_PW_ADDR before the reset command, or the device reports
             // FAIL_BAD_PW through the status register.
-            Register myReg = new Register(Register.ModifierType.WRITE, 0x00, (ushort)CFG_PW_ADDR, (int)this.GetPassword());
+            Register myReg = new Register(Register.ModifierType.WRITE, 0x00, CFG_PW_ADDR, (int)this.GetPassword());
             this.myRequestDelegate(myReg, null);
 
-            myReg = new Register(Register.ModifierType.WRITE, 0x00, (ushort)CFG_RESET_ADDR, (int)1);
+            myReg = new Register(Register.ModifierType.WRITE, 0x00, CFG_RESET_ADDR, 1);
             this.myRequestDelegate(myReg, null);
 
             clsGlobal.g_DebugLog.WriteLine(new CommonForms.DebugLog.LogMsg(CommonForms.DebugLogLevel.DLL_ERROR, this.TargetName + " config reset requested."));
@@ -777,7 +777,7 @@ namespace scr1000_gui.Forms
             this.setStatLabel(false);
             // Unlike reset, reload does not send the password first; a missing handler ends the
             // click with no log entry.
-            Register myReg = new Register(Register.ModifierType.WRITE, 0x00, (ushort)CFG_RELOAD_ADDR, (int)1);
+            Register myReg = new Register(Register.ModifierType.WRITE, 0x00, CFG_RELOAD_ADDR, 1);
             if (myRequestDelegate != null)
             {
                 this.myRequestDelegate(myReg, null);

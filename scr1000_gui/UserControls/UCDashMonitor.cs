@@ -257,10 +257,9 @@ namespace scr1000_gui.UserControls
             }
 
             //Update the display to reform the places
-            string temp = Value;
             // Re-runs the Value setter on the current label text, which also sets LastUpdate to
             // now.
-            Value = temp;
+            Value = Value;
         }        
         
         private void cxAdjMax_Click(object sender, EventArgs e)

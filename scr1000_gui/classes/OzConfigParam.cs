@@ -43,7 +43,7 @@ namespace scr1000_gui.classes
             myDisplay = OzConfigDisplay.ALL;
             myReg = new Register(Register.ModifierType.READ, 0, pId);
             showHex = false;
-            isUpdated = -1;
+            isUpdated = OzUpdateStatus.NOT_AVAILABLE;
         }
 
         public string Name
@@ -135,7 +135,7 @@ namespace scr1000_gui.classes
                 if (qVal > 0)
                 {
                     // With Q8, 1.5 scales by 2^8 to 384; the result is truncated toward zero.
-                    double m = (double)(Math.Pow(2,qVal));
+                    double m = Math.Pow(2,qVal);
                     realValue = (Int32)(m * (float)value);
                 }
             }
@@ -155,7 +155,7 @@ namespace scr1000_gui.classes
                 int qVal = Int32.Parse(upperCase.Substring(upperCase.IndexOf("Q") + 1));
                 if (qVal > 0)
                 {
-                    double m = (double)(Math.Pow(2, (qVal * -1)));
+                    double m = Math.Pow(2, (qVal * -1));
                     realValue = (decimal) (m * value);
                 }
             }
@@ -257,9 +257,9 @@ namespace scr1000_gui.classes
             // two's complement, e.g. -1 gives 0xFFFFFFFF.
             if (ShowHex == true)
             {
-                string tmpStr = "0x" + ((Int32)(this.NewValue_Int)).ToString("X");
+                string tmpStr = "0x" + this.NewValue_Int.ToString("X");
                 array[4] = tmpStr;
-                tmpStr = "0x" + ((Int32)(this.TargetValue_Int)).ToString("X");
+                tmpStr = "0x" + this.TargetValue_Int.ToString("X");
                 array[5] = tmpStr;
                 tmpStr = "0x" + ((Int32)(this.DefaultValue)).ToString("X");
                 array[7] = tmpStr;
