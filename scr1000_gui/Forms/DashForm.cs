@@ -138,7 +138,7 @@ namespace scr1000_gui.Forms
         }
         #endregion
 
-        private void ConfigForm_VisibleChanged(object sender, EventArgs e)
+        private void DashForm_VisibleChanged(object sender, EventArgs e)
         {
             if (this.Visible)
             {

@@ -485,7 +485,7 @@ namespace scr1000_gui.Forms
             }
             base.Dispose(disposing);
         }
-        private void ConfigForm_VisibleChanged(object sender, EventArgs e)
+        private void RegisterForm_VisibleChanged(object sender, EventArgs e)
         {
         }
         //***********************************//
